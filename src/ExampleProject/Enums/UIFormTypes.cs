@@ -1,0 +1,20 @@
+using EasyStartPack.UIFormsManagement;
+
+namespace ExampleProject.Enums
+{
+    /// <summary>
+    /// Implicit values 0 to 3; Screen is the default value.
+    /// </summary>
+    public enum UIFormTypes
+    {
+        Screen,
+        Popup,
+
+        VR_HUD,
+
+        /// <summary>
+        /// currently not used in es3.0 TPS
+        /// </summary>
+        UiWithInteractiveObjects
+    }
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+
+/// <summary>
+/// Survives scene loads and spawns BasePrefab at the world origin, once on Start and again on each
+/// MakeBase.
+/// </summary>
+public class GameManager : MonoBehaviour
+{
+    public static GameManager Instance;
+    public GameObject BasePrefab;
+
+    private void Awake()
+    {
+        DontDestroyOnLoad(gameObject);
+        Instance = gameObject.GetComponent<GameManager>();
+    }
+
+    private void Start()
+    {
+        GameObject go = Instantiate(BasePrefab, Vector3.zero, Quaternion.identity) as GameObject;
+    }
+
+    public void DestroyBase()
+    {
+        if (BasePrefab != null)
+        {
+            Destroy(BasePrefab);
+        }
+    }
+
+    public void MakeBase()
+    {
+        GameObject go = Instantiate(BasePrefab, Vector3.zero, Quaternion.identity) as GameObject;
+    }
+}
