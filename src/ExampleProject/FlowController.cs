@@ -138,7 +138,7 @@ namespace ExampleProject
 						if (kvPair.Value == "Putin") {
 							nodeDataFlow.LoadPlayer(kvPair.Key, (loadPlayerResult, snapshot) =>
 							{
-								if (loadPlayerResult == LoadPlayerResults.ok) {
+								if (loadPlayerResult == LoadPlayerResults.OK) {
 									NodesController.GetExistingNode<PlayerState>().LoadPlayerFromSnapshot(snapshot);
 									NodesController.GetExistingNode<Localization>().SetLanguage(snapshot.Language, ok =>
 									{

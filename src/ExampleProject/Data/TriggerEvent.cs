@@ -174,7 +174,7 @@ namespace ExampleProject.Data
         }
         internal static void CharacterBombCarusel(CharacterTypes characterType, Vector3 worldPosition)
         {
-            SendTriggerEvent(new TriggerEvent(TriggerConditionTypes.CharacterBombCaruselUsed, 1, (uint)characterType, worldPosition, null));
+            SendTriggerEvent(new TriggerEvent(TriggerConditionTypes.CharacterBombCarusel, 1, (uint)characterType, worldPosition, null));
         }
         internal static void CoinCollected(CurrencyTypes currencyType, Vector3 worldPosition)
         {

@@ -276,13 +276,13 @@ namespace ExampleProject.EntityControllers
                         {
                             enemies[i].Enemy.GetComponent<Animator>().SetTrigger("Attack");
                         }
-                        if (enemies[i].Task.TypeTask == EnemyTasks.Move)
+                        if (enemies[i].Task.TypeTask == EnemyTasks.Moving)
                         {
                             enemies[i].Weapon.LostFocus();
                             enemies[i].Enemy.GetComponent<Animator>().SetTrigger("Run");
                         }
                     }
-                    if (enemies[i].Task.TypeTask == EnemyTasks.Move)
+                    if (enemies[i].Task.TypeTask == EnemyTasks.Moving)
                     {
                         enemies[i].Enemy.Move(playerPosition + enemies[i].TargetNoiseOffset, deltaTime);
                         Vector3 enemyPosition = enemies[i].EnemyController.transform.position;

@@ -1,4 +1,3 @@
-using EasyStartPack.UIFormsManagement;
 
 namespace ExampleProject.Enums
 {

@@ -29,6 +29,9 @@ namespace ExampleProject.Misc
 		{
 			Reset(length, data);
 		}
+		internal RawStream(uint length, byte[] data) : this((int)length, data)
+		{
+		}
 		internal RawStream Reset(int length, byte[] newData)
 		{
 			m_Buffer = new byte[length];

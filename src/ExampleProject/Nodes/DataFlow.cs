@@ -52,7 +52,7 @@ namespace ExampleProject.Nodes
             GetPlayersList(delegate(PlayersList playersList)
             {
                 // A player can only be saved once its id is registered in PlayersList.json; a
-                // missing list file gives null here and this line throws.
+                // missing list file gives a null Players here and this line throws.
                 if (playersList.Players.ContainsKey(player.Id))
                 {
                     // Saved players are identified as "PlayerXXXXXXXXXX.json", where "XXXXXXXXXX" is the Player Id
@@ -89,9 +89,9 @@ namespace ExampleProject.Nodes
         {
             LoadFile("PlayersList.json", delegate(LoadFileResults loadFileResult, string json)
             {
-                // A missing list gives null rather than an empty list, so callers must handle
-                // null.
-                onDone(loadFileResult == LoadFileResults.OK ? JSON.ToObject<PlayersList>(json) : null);
+                // A missing list gives an empty PlayersList whose Players is null, so callers
+                // must handle a null Players.
+                onDone(loadFileResult == LoadFileResults.OK ? JSON.ToObject<PlayersList>(json) : default(PlayersList));
             });
         }
 
@@ -120,9 +120,8 @@ namespace ExampleProject.Nodes
             // Firstly gets the current player list to check if the requested player name isn't taken yet...
             GetPlayersList(delegate(PlayersList playersList)
             {
-                // GetPlayersList passes null when PlayersList.json is missing, so on a first run
-                // playersList itself is null and this line throws before any player is created;
-                // only a list loaded with a null Players dictionary is repaired here.
+                // GetPlayersList passes a list with a null Players when PlayersList.json is
+                // missing, so on a first run the dictionary is created here.
                 if (playersList.Players == null)
                 {
                     // ...if the list is null, a new empty list is created

@@ -166,7 +166,7 @@ namespace ExampleProject.Nodes
                             
                         }
 
-                        else if (state == Enums.ConnectState.Disconnected)
+                        else if (state == Enums.ConnectState.Disconnect)
                         {
                             ShowWinGame();
                         }

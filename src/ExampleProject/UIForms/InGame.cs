@@ -90,7 +90,7 @@ namespace ExampleProject.UIForms
                                 {
                                     PlayAgainButton.gameObject.SetActive(false);
                                 }
-                                if(state == ConnectState.Disconnected)
+                                if(state == ConnectState.Disconnect)
                                 {
                                     localizator.Localize(PlayAgainButton, EnumsLocalized.Buttons.SurvivalMode);
                                     PlayAgainButton.onClick.AddListener(() => 

@@ -57,7 +57,7 @@ namespace ExampleProject.UIForms
         /// 0.
         /// </summary>
         RoomData[] rooms = new RoomData[0];
-        ConnectState currentConnectState = ConnectState.Disconnected;
+        ConnectState currentConnectState = ConnectState.Disconnect;
         DateTime nextRoomsCheckDateTimeUTC = DateTime.UtcNow;
         private void OnDestroy()
         {
@@ -119,7 +119,7 @@ namespace ExampleProject.UIForms
                         SinglePlayer.transform.GetComponent<Image>().sprite = ActiveButton;
                     }
 
-                    if (state == ConnectState.Disconnected)
+                    if (state == ConnectState.Disconnect)
                     {
                         MultiplayerCheck.SetActive(false);
                         MultiplayerConnect.transform.GetComponent<FillImageButton>().OFF = false;
@@ -229,7 +229,7 @@ namespace ExampleProject.UIForms
                 localizator.Localize(ConnectionStateCapture, Texts.TryToConnect);
 
             if (state == ConnectState.Connected ||
-                (state == ConnectState.Disconnected && currentConnectState == ConnectState.Connected))
+                (state == ConnectState.Disconnect && currentConnectState == ConnectState.Connected))
             {
                 // Relies on Texts having members named exactly like the ConnectState values shown
                 // here.
@@ -237,7 +237,7 @@ namespace ExampleProject.UIForms
                 StartCoroutine(ClearConnectionNotification());
             }
 
-            if (state == ConnectState.Disconnected && currentConnectState == ConnectState.TryToConnect)
+            if (state == ConnectState.Disconnect && currentConnectState == ConnectState.TryToConnect)
             {
                 localizator.Localize(ConnectionStateCapture, Texts.ErrorConnect);
                 StartCoroutine(ClearConnectionNotification());

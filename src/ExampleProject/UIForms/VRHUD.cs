@@ -273,7 +273,7 @@ namespace ExampleProject.UIForms
         void MakeNotification(Notification notification)
         {
             // Nothing-type notices are never shown, and they also stay in the list.
-            if (notificationPanelBusy || notification.type == NotificationType.Nothing) return;
+            if (notificationPanelBusy || notification.type == NotificationType.Null) return;
 
             switch (notification.type)
             {
