@@ -54,7 +54,7 @@ namespace ExampleProject
 			Instance = gameObject.GetComponent<FlowController>();
 			
 			var nodeDataFlow = NodesController.GetExistingNodeOrCreateNew<DataFlow>();
-			var nodeLocalization = NodesController.GetExistingNodeOrCreateNew<Localization>();
+			var nodeLocalization = NodesController.GetExistingNodeOrCreateNew<Nodes.Localization>();
 			var nodeUI = NodesController.GetExistingNodeOrCreateNew<UI>();
 			var nodePlayerState = NodesController.GetExistingNodeOrCreateNew<PlayerState>();
 			var nodeAudio = NodesController.GetExistingNodeOrCreateNew<AudioNode>();
@@ -140,7 +140,7 @@ namespace ExampleProject
 							{
 								if (loadPlayerResult == LoadPlayerResults.OK) {
 									NodesController.GetExistingNode<PlayerState>().LoadPlayerFromSnapshot(snapshot);
-									NodesController.GetExistingNode<Localization>().SetLanguage(snapshot.Language, ok =>
+									NodesController.GetExistingNode<Nodes.Localization>().SetLanguage(snapshot.Language, ok =>
 									{
 										if (!ok) Debug.LogError("localization '" + snapshot.Language + "' apply fail");
 									});
@@ -175,7 +175,7 @@ namespace ExampleProject
 
 		private void ChangeLanguage(SystemLanguage newLanguage)
 		{
-			NodesController.GetExistingNode<Localization>().SetLanguage(newLanguage, success =>
+			NodesController.GetExistingNode<Nodes.Localization>().SetLanguage(newLanguage, success =>
 			{
 				if (success)
 				{
