@@ -9,7 +9,6 @@ using ExampleProject.Enums;
 using ExampleProject.UIForms;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 
 namespace ExampleProject
 {
@@ -55,7 +54,7 @@ namespace ExampleProject
 			
 			var nodeDataFlow = NodesController.GetExistingNodeOrCreateNew<DataFlow>();
 			var nodeLocalization = NodesController.GetExistingNodeOrCreateNew<Nodes.Localization>();
-			var nodeUI = NodesController.GetExistingNodeOrCreateNew<UI>();
+			var nodeUI = NodesController.GetExistingNodeOrCreateNew<Nodes.UI>();
 			var nodePlayerState = NodesController.GetExistingNodeOrCreateNew<PlayerState>();
 			var nodeAudio = NodesController.GetExistingNodeOrCreateNew<AudioNode>();
 			var nodeNetwork = NodesController.GetExistingNodeOrCreateNew<NetworkNode>();
@@ -146,7 +145,7 @@ namespace ExampleProject
 									});
 									// Set only after a successful load, so a failed load leaves
 									// the flag unchanged.
-									NodesController.GetExistingNode<UI>().SavedGameExists = true;
+									NodesController.GetExistingNode<Nodes.UI>().SavedGameExists = true;
 								}
 							});
 						}
@@ -170,7 +169,7 @@ namespace ExampleProject
 		{
 			currentGameSettings = settings;
 			NodesController.GetExistingNode<PlayerState>().ApplySettings(settings);
-			NodesController.GetExistingNode<UI>().ApplySettings(settings);
+			NodesController.GetExistingNode<Nodes.UI>().ApplySettings(settings);
 		}
 
 		private void ChangeLanguage(SystemLanguage newLanguage)
@@ -184,7 +183,7 @@ namespace ExampleProject
 				else
 				{
 					// The one-element array holds the enum's default value.
-					NodesController.GetExistingNode<UI>().ShowPopup(Texts.ApplyNewLanguageFailed, new PopupButtons[1], button => {/*ok all fine*/});
+					NodesController.GetExistingNode<Nodes.UI>().ShowPopup(Texts.ApplyNewLanguageFailed, new PopupButtons[1], button => {/*ok all fine*/});
 				}
 			});
 		}
@@ -203,7 +202,7 @@ namespace ExampleProject
 						
 			var nodeGamePlay = NodesController.GetExistingNodeOrCreateNew<GamePlayNode>();
 			var nodeNetwork = NodesController.GetExistingNode<NetworkNode>();
-			var nodeUI = NodesController.GetExistingNode<UI>();
+			var nodeUI = NodesController.GetExistingNode<Nodes.UI>();
 			var nodePlayerState = NodesController.GetExistingNode<PlayerState>();
 			
 			nodeGamePlay.VRCameraInstance = nodeUI.VRCameraInstance;
@@ -260,7 +259,7 @@ namespace ExampleProject
 			{
 				NodesController.SetStateAndCloseAllOptionalNodes(NodesControllerStates.UIOnly);
 
-				LoadEmptyScene(() => NodesController.GetExistingNode<UI>().OnGameSceneClosed());
+				LoadEmptyScene(() => NodesController.GetExistingNode<Nodes.UI>().OnGameSceneClosed());
 			});
 		}
 		

@@ -50,6 +50,21 @@ namespace UnityEngine
     {
     }
 
+    public class Texture2D : Texture
+    {
+        public static Texture2D whiteTexture { get; } = new Texture2D { name = "white" };
+    }
+
+    /// <summary>Immediate-mode drawing: keeps the colour it is given and draws nothing.</summary>
+    public static class GUI
+    {
+        public static Color color { get; set; } = Color.white;
+
+        public static void DrawTexture(Rect position, Texture image)
+        {
+        }
+    }
+
     public class Material : Object
     {
     }

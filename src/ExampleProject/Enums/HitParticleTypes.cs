@@ -9,6 +9,7 @@ namespace ExampleProject.Enums
         GreenBlood = 20,
         Oil = 30,
         MetalParticles = 40,
-        Concrete = 50
+        Concrete = 50,
+        PlayerSharedPrefab = 60
     }
 }

@@ -14,6 +14,11 @@ namespace ExampleProject.Enums
         /// <summary>
         /// currently not used in es3.0 TPS
         /// </summary>
-        UiWithInteractiveObjects
+        UiWithInteractiveObjects,
+
+        /// <summary>
+        /// Opening one closes the open popups and the other forms of this type.
+        /// </summary>
+        OnlyGraphicRaycastIsActive
     }
 }

@@ -39,6 +39,8 @@ namespace ExampleProject.EnumsLocalized
         Previous,
 
         Continue,
-        MapMarkerWithStartedMultiplayerGame
+        MapMarkerWithStartedMultiplayerGame,
+        PlayAgain,
+        PlayAgainNextLevel
     }
 }

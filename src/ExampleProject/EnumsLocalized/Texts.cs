@@ -98,6 +98,8 @@ namespace ExampleProject.EnumsLocalized
         WooHoo,
         Congrat,
         TrialButton,
-        Rewards
+        Rewards,
+        GameDescriptionNextLevel,
+        GameDescriptionContinue
     }
 }

@@ -16,7 +16,7 @@ namespace ExampleProject.Misc
         {
             // Argument order must match the placeholders of the specification text; thirteen
             // values, speed first, reload time last.
-            localizator.Localize(textLabel, Texts.WeaponChoose_Specification,
+            localizator.Localize(textLabel, Texts.WeaponSpecification,
                                  FormatValue(currentLevel, nextLevel, x => x.ProjectileSpeed),
                                  FormatValue(currentLevel, nextLevel, x => x.FireRange),
                                  FormatValue(currentLevel, nextLevel, x => x.Accuracy),

@@ -4,11 +4,8 @@ using ExampleProject.DTO.Packets;
 using ExampleProject.EntityControllers;
 using ExampleProject.Enums;
 using ExampleProject.EnumsLocalized;
-using ExampleProject.Helpers.Extensions;
 using ExampleProject.Interfaces;
 using ExampleProject.Misc;
-using ExampleProject.VR.Helpers;
-using ExampleProject.Vuforia;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -124,7 +121,7 @@ namespace ExampleProject.Nodes
       // The synchronizer is created through the network and its owner side calls
       // RegisterMe(GameSynchronizer), which depends on the timeController and
       // currentCharacterSettings set up around here.
-      gameSynchronizer = NetworkInstantiate(NetworkPrefabsList.gameSynchronizer, Vector3.zero, Quaternion.identity, 0).GetComponent<GameSynchronizer>();
+      gameSynchronizer = NetworkInstantiate(NetworkPrefabsList.GameSynchronizer, Vector3.zero, Quaternion.identity, 0).GetComponent<GameSynchronizer>();
       // Closes the gate until RestartGame at the end of this method reopens it.
       gateOpened = false;
       timeController = new TimeController(

@@ -263,7 +263,7 @@ namespace ExampleProject.Nodes
             // creation callback.
             if (!SavedGameExists)
             {
-                onCreatePlayer.Invoke(EnumsLocalized.CharacterTypes.BunWithBazooka, () =>
+                onCreatePlayer.Invoke(EnumsLocalized.CharacterTypes.Warrior, () =>
                 {
                     ShowSelectCharacter();
                     ShowSelectLevel();

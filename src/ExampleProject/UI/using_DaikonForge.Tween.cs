@@ -1,5 +1,4 @@
 using UnityEngine.UI;
-using EasyStartPack.TriggerCaller;
 using DaikonForge.Tween;
 using UnityEngine;
 

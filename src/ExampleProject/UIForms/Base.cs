@@ -17,6 +17,22 @@ namespace ExampleProject.UIForms
         private float hideTime = 0.3f;
         private float showTime = 0.3f;
 
+        /// <summary>
+        /// Called by the UI node once the form sits on the main canvas: scales it from canvas
+        /// pixels to the world and hides the parts tagged NotVisible.
+        /// </summary>
+        public virtual void OnInstantiated()
+        {
+            transform.localScale = Vector3.one * localSizeScaler;
+            foreach (var part in GetComponentsInChildren<Transform>(true))
+            {
+                if (part.tag == notVisibleTag)
+                {
+                    part.gameObject.SetActive(false);
+                }
+            }
+        }
+
         public virtual void OnCloseRequest(Action onReadyToClose)
         {
             HidePanel(onReadyToClose);

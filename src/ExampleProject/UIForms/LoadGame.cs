@@ -25,7 +25,7 @@ namespace ExampleProject.UIForms
 			{
 			    ResumeButton.onClick.AddListener(() =>
 			    {
-			        onCreatePlayerButton(CharacterTypes.Count);
+			        onCreatePlayerButton(CharacterTypes.Warrior);
 			    });
 			}
 			else

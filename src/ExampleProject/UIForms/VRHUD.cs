@@ -154,7 +154,7 @@ namespace ExampleProject.UIForms
             gameProgressAggregator.GetCurrentCameraMode().Get(CameraMode, mode => CameraMode.text = String.Format("{0} ({1})", mode, ((byte)mode * 0.1f).ToString("0.0")));
             // Captured by the level callback's guard, so a level update that arrives after the
             // weapon has changed again is ignored.
-            WeaponIDs currentWeaponID = WeaponIDs.Default;
+            WeaponIDs currentWeaponID = default(WeaponIDs);
             gameProgressAggregator.GetCurrentWeapon().Get(CurrentWeapon, weaponID =>
             {
                 currentWeaponID = weaponID;
