@@ -1,8 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace Host
 {
@@ -17,8 +21,10 @@ namespace Host
         public Session(string dataPath)
         {
             Engine.Reset();
+            PhotonServer.Reset();
             Application.persistentDataPath = dataPath;
-            Application.LoadLevel(1);
+            Scenes.Register();
+            Application.LoadLevel(Scenes.MainScene);
             Engine.Frame();
         }
 
@@ -50,10 +56,115 @@ namespace Host
                 case "hold": Input.Set(argument, true); break;
                 case "release": Input.Set(argument, false); break;
                 case "axis": Input.SetAxis(words[1], float.Parse(words[2], CultureInfo.InvariantCulture)); break;
+                case "look": Look(argument); break;
+                case "screen": Console.Out.Write(Screen()); break;
                 case "quit": return false;
                 default: Console.Error.WriteLine("unknown command: " + line); break;
             }
             return true;
+        }
+
+        /// <summary>
+        /// The user looks at the active object of that name (none: looks away). "A/B" is the
+        /// object B inside an object named A; "B#2" the second active object named B.
+        /// </summary>
+        public void Look(string name)
+        {
+            EventSystem.GazeTarget = name == null ? null : Find(name);
+            if (name != null && EventSystem.GazeTarget == null) Console.Error.WriteLine("nothing named " + name + " is in view");
+        }
+
+        /// <summary>Every active form and canvas: its name, its texts and its buttons.</summary>
+        public string Screen()
+        {
+            var text = new System.Text.StringBuilder();
+            var objects = ActiveObjects();
+            var forms = objects.Where(go => go.GetComponent<ExampleProject.UIForms.Base>() != null
+                || go.GetComponent<SyranexCenterPanelScript>() != null || go.GetComponent<BuyPanelScript>() != null).ToList();
+            var canvases = objects.Where(go => go.GetComponent<Canvas>() != null
+                && !forms.Any(f => go.transform.IsChildOf(f.transform) || f.transform.IsChildOf(go.transform))).ToList();
+            foreach (var root in forms.Concat(canvases.Where(c => !canvases.Any(o => o != c && c.transform.IsChildOf(o.transform)))))
+            {
+                text.AppendLine(forms.Contains(root) ? Plain(root.name) : Plain(root.transform.root.name) + (root.transform.parent == null ? "" : "/" + root.name));
+                Describe(root.transform, objects, text, true);
+            }
+            return text.ToString();
+        }
+
+        private static void Describe(Transform node, List<GameObject> objects, System.Text.StringBuilder text, bool top)
+        {
+            foreach (Transform child in node)
+            {
+                var go = child.gameObject;
+                if (!go.activeInHierarchy) continue;
+                var button = go.GetComponent<Button>();
+                var label = go.GetComponent<Text>();
+                var image = go.GetComponent<Image>();
+                if (button != null)
+                {
+                    var view = go.GetComponent<ExampleProject.UI.SimpleButtonView>();
+                    bool off = !button.interactable || (view != null && (view.OFF || view.ButtonType == ExampleProject.UI.SimpleButtonView.ButtonTrialType.Locked));
+                    var caption = string.Join(" ", go.GetComponentsInChildren<Text>().Where(t => t.enabled && t.text != "").Select(t => t.text));
+                    // A button without a caption is told by its picture, or by the picture of the tile it sits on.
+                    if (caption == "") caption = string.Join(" ", (top ? child : node).GetComponentsInChildren<Image>().Where(i => i.enabled && IsArt(i.sprite)).Select(i => "<" + i.sprite.name + ">"));
+                    text.AppendLine("  [" + Handle(go, objects) + "] " + caption + (off ? " (off)" : ""));
+                    continue;
+                }
+                if (label != null && label.enabled && label.text != "") text.AppendLine("  " + Handle(go, objects) + ": " + label.text.Replace("\n", "\n    "));
+                else if (image != null && image.enabled && IsArt(image.sprite)) text.AppendLine("  " + Handle(go, objects) + " <" + image.sprite.name + ">");
+                Describe(child, objects, text, false);
+            }
+        }
+
+        /// <summary>A sprite from the game's images bank, named after its ImageIDs.</summary>
+        private static bool IsArt(Sprite sprite)
+        {
+            ExampleProject.Enums.ImageIDs id;
+            return sprite != null && Enum.TryParse(sprite.name, out id);
+        }
+
+        private static string Plain(string name)
+        {
+            return name.EndsWith("(Clone)") ? name.Substring(0, name.Length - 7) : name;
+        }
+
+        /// <summary>The name to look at: "#n" is added when several active objects share the name.</summary>
+        private static string Handle(GameObject go, List<GameObject> objects)
+        {
+            var same = objects.Where(o => o.name == go.name).ToList();
+            return same.Count > 1 ? go.name + "#" + (same.IndexOf(go) + 1) : go.name;
+        }
+
+        private static GameObject Find(string name)
+        {
+            var objects = ActiveObjects();
+            var slash = name.IndexOf('/');
+            if (slash > 0)
+            {
+                var outer = name.Substring(0, slash);
+                objects = objects.Where(go => objects.Any(o => Plain(o.name) == outer && go.transform.IsChildOf(o.transform) && o != go)).ToList();
+                name = name.Substring(slash + 1);
+            }
+            int index = 1;
+            var hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out index)) name = name.Substring(0, hash);
+            return objects.Where(go => go.name == name).Skip(index - 1).FirstOrDefault();
+        }
+
+        /// <summary>The active objects, roots in the order they were made, each followed by its children.</summary>
+        private static List<GameObject> ActiveObjects()
+        {
+            var result = new List<GameObject>();
+            foreach (Transform t in UnityEngine.Object.FindObjectsOfType(typeof(Transform)))
+                if (t.parent == null) Collect(t, result);
+            return result;
+        }
+
+        private static void Collect(Transform node, List<GameObject> result)
+        {
+            if (!node.gameObject.activeInHierarchy) return;
+            result.Add(node.gameObject);
+            foreach (Transform child in node) Collect(child, result);
         }
 
         /// <summary>A key or button down for one frame, then up.</summary>

@@ -122,6 +122,12 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
+            // As in Unity, adding a RectTransform replaces the object's Transform.
+            if (type == typeof(RectTransform))
+            {
+                transform.MakeRect();
+                return transform;
+            }
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 if (req.type == typeof(RectTransform)) transform.MakeRect();
