@@ -243,13 +243,17 @@ public class BuyPanelScript : MonoBehaviour {
 		this.prebuyText.SetActive (false);
 		this.loadingImage.SetActive (true);
 		// Each stored purchase with non-empty JSON is sent in its own coroutine.
+		bool restoring = false;
 		foreach(GooglePurchaseTemplate purchase in AndroidInAppPurchaseManager.Instance.Inventory.Purchases) {
 			Debug.Log("Current purchase json: " + purchase.originalJson);
 			if(purchase.originalJson!=null && purchase.originalJson!="") {
 				Debug.Log("Starting Coroutine: AndroidProcessBuying");
+				restoring = true;
 				StartCoroutine(AndroidProcessBuying(purchase.originalJson));
 			}
 		}
+		// With nothing to restore the buttons come back instead of loading for ever.
+		if (!restoring) CheckBuyStatus ();
 	}
 
 	// Use this for initialization
