@@ -206,6 +206,7 @@ public class SyranexCenterPanelScript : MonoBehaviour {
 		if (this.ft.lastError!=string.Empty) {
 			this.errorText.text = "ERROR: " + this.ft.lastError;
 			ChangeType (ShowType.error);
+			yield break;
 		} 
 		if (this.ft.accStatus == "OK") {
 				ChangeType (ShowType.signed);
