@@ -123,6 +123,7 @@ namespace Host
         {
             var sdkHelper = Scene<SDKMigrationHelper>("SDKMigrationHelper");
             var trial = Scene<SyranexTrial2>("SyranexTrial");
+            TrialScene.Build(trial);
             Scene<GameManager>("GameManager").BasePrefab = Prefabs.Blank("Base");
             Scene<DebugDevice>("DebugDevice");
             var purchaseCheck = Scene<PurchaseCheck>("PurchaseCheck");
