@@ -57,6 +57,7 @@ namespace Host
                 case "release": Input.Set(argument, false); break;
                 case "axis": Input.SetAxis(words[1], float.Parse(words[2], CultureInfo.InvariantCulture)); break;
                 case "look": Look(argument); break;
+                case "type": Type(words[1], words.Length > 2 ? words[2] : ""); break;
                 case "screen": Console.Out.Write(Screen()); break;
                 case "quit": return false;
                 default: Console.Error.WriteLine("unknown command: " + line); break;
@@ -72,6 +73,14 @@ namespace Host
         {
             EventSystem.GazeTarget = name == null ? null : Find(name);
             if (name != null && EventSystem.GazeTarget == null) Console.Error.WriteLine("nothing named " + name + " is in view");
+        }
+
+        /// <summary>The user types the text into the active InputField of that name (named as for Look).</summary>
+        public void Type(string name, string text)
+        {
+            var input = Find(name)?.GetComponent<InputField>();
+            if (input == null) Console.Error.WriteLine("no input field named " + name + " is in view");
+            else input.text = text;
         }
 
         /// <summary>Every active form and canvas: its name, its texts and its buttons.</summary>
@@ -100,6 +109,7 @@ namespace Host
                 var button = go.GetComponent<Button>();
                 var label = go.GetComponent<Text>();
                 var image = go.GetComponent<Image>();
+                var input = go.GetComponent<InputField>();
                 if (button != null)
                 {
                     var view = go.GetComponent<ExampleProject.UI.SimpleButtonView>();
@@ -110,7 +120,8 @@ namespace Host
                     text.AppendLine("  [" + Handle(go, objects) + "] " + caption + (off ? " (off)" : ""));
                     continue;
                 }
-                if (label != null && label.enabled && label.text != "") text.AppendLine("  " + Handle(go, objects) + ": " + label.text.Replace("\n", "\n    "));
+                if (input != null) text.AppendLine("  {" + Handle(go, objects) + "} " + input.text);
+                else if (label != null && label.enabled && label.text != "") text.AppendLine("  " + Handle(go, objects) + ": " + label.text.Replace("\n", "\n    "));
                 else if (image != null && image.enabled && IsArt(image.sprite)) text.AppendLine("  " + Handle(go, objects) + " <" + image.sprite.name + ">");
                 Describe(child, objects, text, false);
             }
