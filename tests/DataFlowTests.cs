@@ -43,6 +43,18 @@ namespace Tests
         }
 
         [Fact]
+        public void OnAFirstRunTheListIsEmptyAndSavingAnUnlistedPlayerReportsFalse()
+        {
+            using var game = new Game();
+            var node = Node(game);
+            Assert.Empty(List(node));
+            bool? saved = null;
+            node.SavePlayer(PlayerStateSnapshot.GetDefaultSnapshot(12345, "Ann", CharacterTypes.Warrior, Game.Settings()), ok => saved = ok);
+            Assert.False(saved);
+            Assert.Empty(Directory.GetFiles(game.Data));
+        }
+
+        [Fact]
         public void CreatesSavesAndLoadsAPlayer()
         {
             using var game = new Game();

@@ -51,8 +51,7 @@ namespace ExampleProject.Nodes
         {
             GetPlayersList(delegate(PlayersList playersList)
             {
-                // A player can only be saved once its id is registered in PlayersList.json; a
-                // missing list file gives a null Players here and this line throws.
+                // A player can only be saved once its id is registered in PlayersList.json.
                 if (playersList.Players.ContainsKey(player.Id))
                 {
                     // Saved players are identified as "PlayerXXXXXXXXXX.json", where "XXXXXXXXXX" is the Player Id
@@ -89,9 +88,8 @@ namespace ExampleProject.Nodes
         {
             LoadFile("PlayersList.json", delegate(LoadFileResults loadFileResult, string json)
             {
-                // A missing list gives an empty PlayersList whose Players is null, so callers
-                // must handle a null Players.
-                onDone(loadFileResult == LoadFileResults.OK ? JSON.ToObject<PlayersList>(json) : default(PlayersList));
+                // A missing list gives an empty list.
+                onDone(loadFileResult == LoadFileResults.OK ? JSON.ToObject<PlayersList>(json) : new PlayersList { Players = new Dictionary<uint, string>() });
             });
         }
 
@@ -120,8 +118,8 @@ namespace ExampleProject.Nodes
             // Firstly gets the current player list to check if the requested player name isn't taken yet...
             GetPlayersList(delegate(PlayersList playersList)
             {
-                // GetPlayersList passes a list with a null Players when PlayersList.json is
-                // missing, so on a first run the dictionary is created here.
+                // GetPlayersList passes an empty list when PlayersList.json is missing; only a
+                // list loaded with a null Players dictionary is repaired here.
                 if (playersList.Players == null)
                 {
                     // ...if the list is null, a new empty list is created
