@@ -46,6 +46,14 @@ namespace Host
             return Build<Transform>(name).gameObject;
         }
 
+        /// <summary>Adds a component to a prefab's object and fills its references, as Build does.</summary>
+        internal static T Add<T>(Component on, Dictionary<string, int> lengths = null) where T : Component
+        {
+            var component = on.gameObject.AddComponent<T>();
+            Fill(component, lengths ?? new Dictionary<string, int>(), 1);
+            return component;
+        }
+
         /// <summary>Adds a blank child to a prefab; T is the component it carries.</summary>
         internal static T Child<T>(Component parent, string name) where T : Component
         {

@@ -18,6 +18,8 @@ namespace Host
     {
         private const float FrameSeconds = 1f / 60f;
 
+        private GameObject watched;
+
         public Session(string dataPath)
         {
             Engine.Reset();
@@ -35,6 +37,7 @@ namespace Host
             do
             {
                 var frameStart = clock.Elapsed.TotalSeconds;
+                FollowWithHead();
                 Engine.Frame();
                 var rest = FrameSeconds - (clock.Elapsed.TotalSeconds - frameStart);
                 if (rest > 0) Thread.Sleep(TimeSpan.FromSeconds(rest));
@@ -71,8 +74,20 @@ namespace Host
         /// </summary>
         public void Look(string name)
         {
-            EventSystem.GazeTarget = name == null ? null : Find(name);
-            if (name != null && EventSystem.GazeTarget == null) Console.Error.WriteLine("nothing named " + name + " is in view");
+            var target = name == null ? null : Find(name);
+            if (name != null && target == null) Console.Error.WriteLine("nothing named " + name + " is in view");
+            // The gaze point is on a form or canvas; anything else in the world the user turns
+            // the head to, and keeps following.
+            bool onCanvas = target != null && target.GetComponentInParent<Canvas>() != null;
+            EventSystem.GazeTarget = onCanvas ? target : null;
+            watched = onCanvas ? null : target;
+        }
+
+        /// <summary>The head (the UI camera's rig) turns to the watched object, a little above its feet.</summary>
+        private void FollowWithHead()
+        {
+            if (watched == null || !watched.activeInHierarchy || SDKMigrationHelper.Instance == null || SDKMigrationHelper.Instance.cameraForUI == null) return;
+            SDKMigrationHelper.Instance.cameraForUI.transform.parent.LookAt(watched.transform.position + Vector3.up);
         }
 
         /// <summary>The user types the text into the active InputField of that name (named as for Look).</summary>
@@ -92,6 +107,11 @@ namespace Host
                 || go.GetComponent<SyranexCenterPanelScript>() != null || go.GetComponent<BuyPanelScript>() != null).ToList();
             var canvases = objects.Where(go => go.GetComponent<Canvas>() != null
                 && !forms.Any(f => go.transform.IsChildOf(f.transform) || f.transform.IsChildOf(go.transform))).ToList();
+            // The living enemies (a dead one has lost its collider) and the bonuses lying about.
+            var figures = objects.Where(go => (go.GetComponent<ExampleProject.EntityControllers.EnemyController>() != null && go.GetComponent<Collider>() != null)
+                || go.GetComponent<ExampleProject.Misc.BonusController>() != null).ToList();
+            if (figures.Count > 0)
+                text.AppendLine("World").AppendLine("  " + string.Join(", ", figures.Select(go => Handle(go, objects) + " at " + go.transform.position)));
             foreach (var root in forms.Concat(canvases.Where(c => !canvases.Any(o => o != c && c.transform.IsChildOf(o.transform)))))
             {
                 text.AppendLine(forms.Contains(root) ? Plain(root.name) : Plain(root.transform.root.name) + (root.transform.parent == null ? "" : "/" + root.name));

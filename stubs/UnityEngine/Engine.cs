@@ -49,15 +49,17 @@ namespace UnityEngine
             scenes.Add(new Scene { Name = name, Index = buildIndex, Build = build });
         }
 
-        /// <summary>Runs one frame: Start, Update, Invoke, coroutines, LateUpdate, OnGUI, end of frame, destroys, scene load.</summary>
+        /// <summary>Runs one frame: Start, Update, Invoke, coroutines, Start of what they made, LateUpdate, OnGUI, end of frame, destroys, scene load.</summary>
         public static void Frame()
         {
             Time.NextFrame();
             Input.BeginFrame();
-            foreach (var b in Runnable()) if (!b.started) { b.started = true; Send(b, "Start"); }
+            RunStarts();
             foreach (var b in Runnable()) if (b.started && b.isActiveAndEnabled) Send(b, "Update");
             RunInvokes();
             RunCoroutines();
+            // What was made during Update starts before LateUpdate, as in Unity.
+            RunStarts();
             foreach (var b in Runnable()) if (b.started && b.isActiveAndEnabled) Send(b, "LateUpdate");
             Event.current = new Event { type = EventType.Repaint };
             foreach (var b in Runnable()) if (b.started && b.isActiveAndEnabled) Send(b, "OnGUI");
@@ -88,6 +90,11 @@ namespace UnityEngine
             PlayerPrefs.Unload();
             Application.loadedLevel = -1;
             Application.loadedLevelName = string.Empty;
+        }
+
+        private static void RunStarts()
+        {
+            foreach (var b in Runnable()) if (!b.started) { b.started = true; Send(b, "Start"); }
         }
 
         private static List<Behaviour> Runnable()

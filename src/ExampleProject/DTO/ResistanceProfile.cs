@@ -26,8 +26,9 @@ namespace ExampleProject.DTO
         public float LightningDamageResistance;
 
         /// <summary>
-        /// Each damage type is scaled by (100 - resistance) / 100, the results are summed and
-        /// floored. Example: basic 40 at 25 gives 30, fire 10 at 50 gives 5, total 35.
+        /// Each damage type is scaled by (100 - resistance) / 100, the results are summed, scaled
+        /// by the multiplier and floored. Example: basic 40 at 25 gives 30, fire 10 at 50 gives
+        /// 5, total 35; with a multiplier of 2, 70.
         /// </summary>
         internal int CalculateFinalDamage(DamageProfile damage, float damageMultiplier)
         {
@@ -41,7 +42,7 @@ namespace ExampleProject.DTO
             
             // The 0.01 scaling happens once after summing, so fractions add up before flooring;
             // resistance above 100 can make the result negative.
-            return Mathf.FloorToInt(result * 0.01f);
+            return Mathf.FloorToInt(result * 0.01f * damageMultiplier);
         }
     }
 }

@@ -576,8 +576,8 @@ namespace ExampleProject.EntityControllers
                     // loop.
                     enemies[i] = enemies[enemies.Length - 1];
                     Array.Resize(ref enemies, enemies.Length - 1);
-                    onEnemyCountChanged((uint)enemies.Length);
                     onEnemyKilled(isBoss, position, isMyEnemy);
+                    onEnemyCountChanged((uint)enemies.Length);
                 }
             }
         }

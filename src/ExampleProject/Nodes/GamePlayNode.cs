@@ -243,7 +243,7 @@ namespace ExampleProject.Nodes
           playersInstances[pkt.PlayerID].SetGhostMode(true);
         }
         if (pkt.PlayerID == NetworkPlayerID)
-          playerInputController.SetGhostMode(false);
+          playerInputController.SetGhostMode(true);
 
         // The flag is cleared on the first respawn time that is null, so EndGame runs only when
         // every tracked player has a non-null respawn time; an empty dictionary ends the game as
@@ -572,7 +572,7 @@ namespace ExampleProject.Nodes
         var findedRotationTransformer = targets[i].GetComponent<RotateToCamera>();
         if (!findedRotationTransformer) findedRotationTransformer = targets[i].gameObject.AddComponent<RotateToCamera>();
         findedRotationTransformer.targetCamera = SDKMigrationHelper.Instance.cameraForUI.transform;
-        findedRotationTransformer.ForwardLookAtCamera = false;
+        findedRotationTransformer.ForwardLookAtCamera = zAxisLooksAtCamera;
       }
     }
 
