@@ -198,7 +198,7 @@ namespace Host
                     var melee = enemy.gameObject.AddComponent<SimplyDpsAttack>();
                     melee.EnemyFireRange = 2.5f;
                     melee.AttackTimeout = 1f;
-                    melee.damagePerTime = 10;
+                    melee.damagePerTime = 5;
                 }
                 else
                 {

@@ -110,8 +110,10 @@ namespace Host
             // The living enemies (a dead one has lost its collider) and the bonuses lying about.
             var figures = objects.Where(go => (go.GetComponent<ExampleProject.EntityControllers.EnemyController>() != null && go.GetComponent<Collider>() != null)
                 || go.GetComponent<ExampleProject.Misc.BonusController>() != null).ToList();
-            if (figures.Count > 0)
-                text.AppendLine("World").AppendLine("  " + string.Join(", ", figures.Select(go => Handle(go, objects) + " at " + go.transform.position)));
+            var self = objects.FirstOrDefault(go => go.GetComponent<ExampleProject.EntityControllers.PlayerController>() != null);
+            if (self != null)
+                text.AppendLine("World").AppendLine("  you at " + self.transform.position + (figures.Count > 0 ? "; " : "")
+                    + string.Join("; ", figures.Select(go => Handle(go, objects) + " at " + go.transform.position)));
             foreach (var root in forms.Concat(canvases.Where(c => !canvases.Any(o => o != c && c.transform.IsChildOf(o.transform)))))
             {
                 text.AppendLine(forms.Contains(root) ? Plain(root.name) : Plain(root.transform.root.name) + (root.transform.parent == null ? "" : "/" + root.name));
