@@ -17,6 +17,7 @@ namespace Tests
     {
         internal readonly string Data = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
         internal readonly List<string> Errors = new List<string>();
+        internal readonly List<string> Messages = new List<string>();
         internal Session Session;
 
         internal Game()
@@ -56,6 +57,58 @@ namespace Tests
             for (int i = 0; i < 50 && !condition(); i++) Session.Wait(0.1f);
         }
 
+        /// <summary>Clicks a level marker and waits for the level's HUD.</summary>
+        internal void Play(string marker)
+        {
+            Click(marker);
+            Until(() => Screen.Contains("VRHUD"));
+        }
+
+        /// <summary>
+        /// Holds Fire1 while turning the head to the nearest living enemy, until the condition holds
+        /// or the seconds run out; true when the condition held.
+        /// </summary>
+        internal bool Fight(Func<bool> until, float seconds)
+        {
+            Session.Execute("hold Fire1");
+            for (float t = 0; t < seconds && !until(); t += 0.3f)
+            {
+                var enemy = World().Where(x => x.Key.StartsWith("Enemy")).OrderBy(x => (x.Value - World()["you"]).sqrMagnitude).FirstOrDefault();
+                if (enemy.Key != null) Session.Look(enemy.Key);
+                Session.Wait(0.3f);
+            }
+            Session.Execute("release Fire1");
+            return until();
+        }
+
+        /// <summary>What screen's World line shows: the player ("you"), the living enemies and the bonuses, by handle.</summary>
+        internal Dictionary<string, Vector3> World()
+        {
+            var line = Screen.Split('\n').SkipWhile(l => l != "World").Skip(1).FirstOrDefault() ?? "";
+            return Regex.Matches(line, @"(\S+) at \((\S+), (\S+), (\S+)\)").ToDictionary(m => m.Groups[1].Value,
+                m => new Vector3(Number(m.Groups[2].Value), Number(m.Groups[3].Value), Number(m.Groups[4].Value)));
+        }
+
+        private static float Number(string text)
+        {
+            return float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>The text of a screen line that starts with the given name.</summary>
+        internal string Shown(string name)
+        {
+            var prefix = name + ": ";
+            return Screen.Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.StartsWith(prefix))?.Substring(prefix.Length);
+        }
+
+        /// <summary>Rewrites the saved player, as a later session would have left it.</summary>
+        internal void Save(Action<PlayerStateSnapshot> change)
+        {
+            var player = Player();
+            change(player);
+            File.WriteAllText(PlayerFile(), fastJSON.JSON.ToJSON(player));
+        }
+
         /// <summary>The one saved player, as written in the data folder.</summary>
         internal PlayerStateSnapshot Player()
         {
@@ -69,6 +122,7 @@ namespace Tests
 
         private void Log(string message, string stackTrace, LogType type)
         {
+            Messages.Add(message);
             if (type == LogType.Error || type == LogType.Exception) Errors.Add(message);
         }
 

@@ -1,0 +1,153 @@
+using System.Linq;
+using ExampleProject.Enums;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Playing a level, through the host's scenes as a user plays it.</summary>
+    public class GameplayTests
+    {
+        [Fact]
+        public void ALevelMarkerStartsLevelOneWithItsHudAndTheAxesMoveThePlayer()
+        {
+            using var game = new Game();
+            game.Start();
+            game.Play("LevelButtons1");
+
+            Assert.Equal("Level1", Application.loadedLevelName);
+            Assert.Equal("Health 100/100", game.Shown("PlayerHealth"));
+            Assert.Equal("Ammo: 12", game.Shown("BulletsCounter"));
+            Assert.Equal("Pistol (1)", game.Shown("CurrentWeapon"));
+            Assert.Equal("ThirdPersonSensitivity2 (1.2)", game.Shown("CameraMode"));
+
+            var start = game.World()["you"];
+            game.Session.Execute("axis Horizontal 1");
+            game.Session.Wait(1f);
+            game.Session.Execute("axis Horizontal 0");
+            Assert.True(game.World()["you"].x > start.x + 2f);
+            Assert.Empty(game.Errors);
+        }
+
+        [Fact]
+        public void ClearingLevelOneCountsTheShotsAndKillsPaysAndUnlocksLevelTwo()
+        {
+            using var game = new Game();
+            game.Start();
+            game.Play("LevelButtons1");
+
+            game.Fight(() => false, 1f);
+            Assert.NotEqual("Ammo: 12", game.Shown("BulletsCounter"));
+            Assert.True(game.Fight(() => game.Screen.Contains("InGame"), 40f));
+            Assert.Contains("[audio] CharacterReloadPistol", game.Messages);
+
+            var screen = game.Screen;
+            Assert.Contains("[PlayAgainButton] Next level", screen);
+            Assert.Contains("elementName#1: Enemies killed\n  count#1: 5\n  multiplier#1: 5\n  total#1: 25", screen);
+            Assert.Contains("elementName#2: Level bonus\n  count#2: 1\n  multiplier#2: 50\n  total#2: 50", screen);
+            var player = game.Player();
+            Assert.Equal(2, player.UnlockedLevelsCount);
+            Assert.Equal(175u, player.CurrencyOwned[CurrencyTypes.CoinsSilver]);
+
+            game.Click("PlayAgainButton");
+            game.Until(() => Application.loadedLevelName == "Level2" && game.Screen.Contains("VRHUD"));
+            Assert.Equal("Level2", Application.loadedLevelName);
+            Assert.Empty(game.Errors);
+        }
+
+        [Fact]
+        public void WavesOfEnemiesWalkToAPlayerWhoStandsStillAndKillHimThenPlayAgainRestarts()
+        {
+            using var game = new Game();
+            game.Start();
+            game.Play("LevelButtons1");
+
+            game.Until(() => game.World().Keys.Any(k => k.StartsWith("Enemy")));
+            Assert.Equal("Wave 1", game.Shown("NotificationText"));
+            var far = game.World().Where(x => x.Key.StartsWith("Enemy")).Min(x => x.Value.magnitude);
+            game.Session.Wait(5f);
+            Assert.True(game.World().Where(x => x.Key.StartsWith("Enemy")).Min(x => x.Value.magnitude) < far - 3f);
+            for (int i = 0; i < 30 && !game.Screen.Contains("InGame"); i++) game.Session.Wait(1f);
+
+            Assert.Contains("Game over.", game.Screen);
+            Assert.Contains("[PlayAgainButton] Play again", game.Screen);
+            Assert.Equal(1, game.Player().UnlockedLevelsCount);
+
+            game.Click("PlayAgainButton");
+            game.Until(() => game.Screen.Contains("VRHUD"));
+            Assert.Equal("Level1", Application.loadedLevelName);
+            Assert.Equal("Health 100/100", game.Shown("PlayerHealth"));
+            Assert.Empty(game.Errors);
+        }
+
+        [Fact]
+        public void EscapePausesPlayResumesRestartRestartsAndMainMenuLeaves()
+        {
+            using var game = new Game();
+            game.Start();
+            game.Play("LevelButtons1");
+
+            game.Session.Execute("key Escape");
+            game.Session.Wait(0.8f);
+            Assert.Contains("Pause\n  [Restart] Restart\n  [Play] Play\n  [MainMenu] Main menu", game.Screen);
+            game.Click("Play");
+            Assert.DoesNotContain("Pause", game.Screen);
+
+            game.Session.Execute("key Escape");
+            game.Session.Wait(0.8f);
+            game.Click("Restart");
+            game.Until(() => game.Shown("NotificationText") == "Wave 1");
+            Assert.Equal("Level1", Application.loadedLevelName);
+            Assert.Equal("Wave 1", game.Shown("NotificationText"));
+
+            game.Session.Execute("key Escape");
+            game.Session.Wait(0.8f);
+            game.Click("MainMenu");
+            game.Until(() => game.Screen.Contains("SelectLevelHeader"));
+            Assert.Equal("EmptyScene", Application.loadedLevelName);
+            Assert.DoesNotContain("VRHUD", game.Screen);
+            Assert.Empty(game.Errors);
+        }
+
+        [Fact]
+        public void CCyclesTheCameraModesOnTheHud()
+        {
+            using var game = new Game();
+            game.Start();
+            game.Play("LevelButtons1");
+
+            var modes = Enumerable.Range(0, 4).Select(i =>
+            {
+                game.Session.Execute("key C");
+                game.Session.Wait(0.6f);
+                return game.Shown("CameraMode");
+            });
+            Assert.Equal(new[] { "SceneFixed (2.0)", "SceneFixedWithAIM (2.1)", "ThirdPerson (1.0)", "ThirdPersonSensitivity2 (1.2)" }, modes.ToArray());
+        }
+
+        [Fact]
+        public void SurvivalOnceUnlockedRunsWavesBeyondTheLevelsAndABonusIsPickedUp()
+        {
+            using var game = new Game();
+            game.Start();
+            game.Save(player => player.UnlockedLevelsCount = 3);
+            game.Start();
+            Assert.Contains("[SurvivalModeButton] Survival", game.Screen);
+            game.Play("SurvivalModeButton");
+
+            // Kills until a bonus drops, then walks onto it.
+            game.Fight(() => game.World().Keys.Any(k => !k.StartsWith("Enemy") && k != "you"), 60f);
+            var bonus = game.World().Keys.First(k => !k.StartsWith("Enemy") && k != "you");
+            game.Session.Look(bonus);
+            game.Session.Execute("axis Vertical 1");
+            game.Until(() => game.Messages.Any(m => m.StartsWith("[audio] BonusPickedUp")));
+            game.Session.Execute("axis Vertical 0");
+            Assert.DoesNotContain(bonus, game.World().Keys);
+            Assert.Contains(game.Messages, m => m.StartsWith("[audio] BonusPickedUp"));
+
+            game.Fight(() => game.Shown("NotificationText") == "Wave 4" || game.Screen.Contains("InGame"), 60f);
+            Assert.Equal("Wave 4", game.Shown("NotificationText"));
+            Assert.Empty(game.Errors);
+        }
+    }
+}
