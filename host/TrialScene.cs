@@ -50,12 +50,8 @@ namespace Host
             buy.alreadyBoughtText.AddComponent<Text>().text = "You own the full game.";
             buy.loadingImage.AddComponent<Image>();
             Label(buy.loadingImage, "LoadingText", "Loading...");
+            // The trial UI's back button, shown to owners only.
             var back = Prefabs.Child<Transform>(buy, "backButton").gameObject;
-            MakeButton(back, "Back", () =>
-            {
-                account.gameObject.SetActive(false);
-                buy.gameObject.SetActive(false);
-            });
             back.SetActive(false);
 
             trial.centerPanel = account.gameObject;
