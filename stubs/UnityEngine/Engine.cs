@@ -255,15 +255,6 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, Coroutine only)
-        {
-            foreach (var co in coroutines.Where(c => c.Owner == owner && (only == null || c == only)).ToList())
-            {
-                co.Stopped = true;
-                coroutines.Remove(co);
-            }
-        }
-
         private static void Step(Coroutine co)
         {
             while (true)
@@ -388,7 +379,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; } = true;
-        public float progress { get { return isDone ? 1f : 0f; } }
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -408,7 +398,7 @@ namespace UnityEngine
         }
     }
 
-    public enum EventType { MouseDown, MouseUp, MouseMove, MouseDrag, KeyDown, KeyUp, ScrollWheel, Repaint, Layout }
+    public enum EventType { Repaint = 7 }
 
     public class Event
     {

@@ -55,8 +55,6 @@ namespace UnityEngine.EventSystems
 
         public bool used { get; private set; }
 
-        public void Use() { used = true; }
-
         public void Reset() { used = false; }
     }
 

@@ -22,8 +22,6 @@ namespace UnityEngine
             set { objectName = value; }
         }
 
-        public int GetInstanceID() { return instanceId; }
-
         public override string ToString()
         {
             return destroyed ? "null" : name + " (" + GetType().FullName + ")";
@@ -212,8 +210,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) { return owner.GetComponentInChildren<T>(includeInactive); }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
-
-        public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
     }
 
     public class Behaviour : Component
@@ -240,18 +236,10 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 
-        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, routine); }
-
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
-
-        public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
-
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             Engine.AddInvoke(this, methodName, time, repeatRate);
         }
-
-        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
 
         public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
 

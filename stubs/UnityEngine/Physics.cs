@@ -1,4 +1,4 @@
-// Stand-in for Unity's physics: Box, Sphere and Capsule colliders in world space with layers, the
+// Stand-in for Unity's physics: Box and Capsule colliders in world space with layers, the
 // queries that src makes (RaycastAll, OverlapSphere, Collider.Raycast), and the NavMesh, whose
 // ground is the plane y = 0 with no holes.
 using System;
@@ -24,11 +24,6 @@ namespace UnityEngine
     public abstract class Collider : Component
     {
         public bool enabled { get; set; } = true;
-
-        public bool isTrigger { get; set; }
-
-        /// <summary>The world-space box around the collider.</summary>
-        public abstract Bounds bounds { get; }
 
         /// <summary>Casts a ray against this collider only, whatever its layer.</summary>
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
@@ -67,22 +62,6 @@ namespace UnityEngine
     {
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
-
-        public override Bounds bounds
-        {
-            get
-            {
-                Vector3 half = size * 0.5f, min = Vector3.one * float.MaxValue, max = Vector3.one * float.MinValue;
-                for (int i = 0; i < 8; i++)
-                {
-                    var corner = new Vector3((i & 1) == 0 ? -half.x : half.x, (i & 2) == 0 ? -half.y : half.y, (i & 4) == 0 ? -half.z : half.z);
-                    var p = transform.TransformPoint(center + corner);
-                    min = new Vector3(Mathf.Min(min.x, p.x), Mathf.Min(min.y, p.y), Mathf.Min(min.z, p.z));
-                    max = new Vector3(Mathf.Max(max.x, p.x), Mathf.Max(max.y, p.y), Mathf.Max(max.z, p.z));
-                }
-                return new Bounds((min + max) * 0.5f, max - min);
-            }
-        }
 
         // The ray goes into the box's local space, where the box is axis-aligned; a TRS transform
         // keeps the ray parameter, so the local t is the world distance.
@@ -129,35 +108,6 @@ namespace UnityEngine
         private static float NonZero(float f) { return f == 0f ? 1f : f; }
     }
 
-    public class SphereCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-
-        private Vector3 WorldCenter { get { return transform.TransformPoint(center); } }
-
-        private float WorldRadius
-        {
-            get { var s = transform.lossyScale; return radius * MaxAbs(MaxAbs(s.x, s.y), s.z); }
-        }
-
-        public override Bounds bounds { get { return new Bounds(WorldCenter, Vector3.one * (2f * WorldRadius)); } }
-
-        internal override bool Intersect(Ray ray, out float distance, out Vector3 normal)
-        {
-            normal = Vector3.zero;
-            if (!IntersectSphere(ray, WorldCenter, WorldRadius, out distance)) return false;
-            normal = (ray.GetPoint(distance) - WorldCenter).normalized;
-            return true;
-        }
-
-        internal override Vector3 ClosestPoint(Vector3 point)
-        {
-            var offset = point - WorldCenter;
-            return offset.magnitude <= WorldRadius ? point : WorldCenter + offset.normalized * WorldRadius;
-        }
-    }
-
     /// <summary>A capsule along the transform's Y axis.</summary>
     public class CapsuleCollider : Collider
     {
@@ -186,18 +136,6 @@ namespace UnityEngine
             float lengthSquared = ab.sqrMagnitude;
             if (lengthSquared < 1e-12f) return a;
             return a + ab * Mathf.Clamp01(Vector3.Dot(point - a, ab) / lengthSquared);
-        }
-
-        public override Bounds bounds
-        {
-            get
-            {
-                Segment(out var bottom, out var top);
-                float r = WorldRadius;
-                var min = new Vector3(Mathf.Min(bottom.x, top.x), Mathf.Min(bottom.y, top.y), Mathf.Min(bottom.z, top.z)) - Vector3.one * r;
-                var max = new Vector3(Mathf.Max(bottom.x, top.x), Mathf.Max(bottom.y, top.y), Mathf.Max(bottom.z, top.z)) + Vector3.one * r;
-                return new Bounds((min + max) * 0.5f, max - min);
-            }
         }
 
         internal override bool Intersect(Ray ray, out float distance, out Vector3 normal)
@@ -276,18 +214,6 @@ namespace UnityEngine
             return hits.OrderBy(h => h.distance).ToArray();
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            var hits = RaycastAll(origin, direction, maxDistance, layerMask);
-            hitInfo = hits.Length > 0 ? hits[0] : default(RaycastHit);
-            return hits.Length > 0;
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
-        }
-
         /// <summary>Every collider that touches or is inside the sphere.</summary>
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
         {
@@ -302,7 +228,7 @@ namespace UnityEngine
         public bool hit { get; set; }
     }
 
-    public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
+    public enum NavMeshPathStatus { PathComplete, PathInvalid = 2 }
 
     public class NavMeshPath
     {

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public enum CameraClearFlags { Skybox = 1, SolidColor = 2 }
 
     public class Camera : Behaviour
     {
@@ -75,7 +75,7 @@ namespace UnityEngine
         public float length { get; set; } = 1f;
     }
 
-    public enum AudioRolloffMode { Logarithmic, Linear, Custom }
+    public enum AudioRolloffMode { Logarithmic, Linear }
 
     /// <summary>Plays nothing: Play writes one log line naming the clip; isPlaying lasts the clip's length (or until disabled, when looping).</summary>
     public class AudioSource : Behaviour
@@ -118,15 +118,13 @@ namespace UnityEngine
         public void SetTrigger(string name) { LastTrigger = name; }
     }
 
-    /// <summary>isPlaying is true from Play until Stop.</summary>
+    /// <summary>isPlaying is true from Play on.</summary>
     public class ParticleSystem : Component
     {
         [field: NonSerialized]
         public bool isPlaying { get; private set; }
 
         public void Play() { isPlaying = true; }
-
-        public void Stop() { isPlaying = false; }
     }
 }
 
@@ -135,10 +133,6 @@ namespace UnityEngine.Serialization
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true, Inherited = false)]
     public class FormerlySerializedAsAttribute : Attribute
     {
-        private readonly string formerName;
-
-        public FormerlySerializedAsAttribute(string oldName) { formerName = oldName; }
-
-        public string oldName { get { return formerName; } }
+        public FormerlySerializedAsAttribute(string oldName) { }
     }
 }

@@ -36,7 +36,7 @@ namespace UnityEngine
         UpArrow = 273, DownArrow, RightArrow, LeftArrow
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began }
 
     public struct Touch
     {
@@ -120,7 +120,7 @@ namespace UnityEngine
         ChineseSimplified, ChineseTraditional, Unknown
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Warning = 2, Log, Exception }
 
     public static class Application
     {
@@ -151,8 +151,6 @@ namespace UnityEngine
         public static int loadedLevel { get; internal set; } = -1;
 
         public static string loadedLevelName { get; internal set; } = string.Empty;
-
-        public static bool isPlaying { get { return true; } }
 
         public static void LoadLevel(int index) { Engine.RequestLoad(index); }
 
@@ -212,8 +210,6 @@ namespace UnityEngine
 
         internal static void Clear() { registered.Clear(); }
 
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
-
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 
         public static Object Load(string path, Type systemTypeInstance)
@@ -262,14 +258,6 @@ namespace UnityEngine
         public static void SetString(string key, string value)
         {
             Values[key] = value;
-            Save();
-        }
-
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
             Save();
         }
 
