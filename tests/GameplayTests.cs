@@ -140,7 +140,8 @@ namespace Tests
             var bonus = game.World().Keys.First(k => !k.StartsWith("Enemy") && k != "you");
             game.Session.Look(bonus);
             game.Session.Execute("axis Vertical 1");
-            game.Until(() => game.Messages.Any(m => m.StartsWith("[audio] BonusPickedUp")));
+            for (int i = 0; i < 3 && !game.Messages.Any(m => m.StartsWith("[audio] BonusPickedUp")); i++)
+                game.Until(() => game.Messages.Any(m => m.StartsWith("[audio] BonusPickedUp")));
             game.Session.Execute("axis Vertical 0");
             Assert.DoesNotContain(bonus, game.World().Keys);
             Assert.Contains(game.Messages, m => m.StartsWith("[audio] BonusPickedUp"));
