@@ -131,6 +131,19 @@ public static class PhotonNetwork
         Callback(c => c.OnDisconnectedFromPhoton());
     }
 
+    /// <summary>Stand-in: the server can't be reached any more. A client connected online times out: it leaves any room, then OnConnectionFail and OnDisconnectedFromPhoton.</summary>
+    internal static void ConnectionLost()
+    {
+        if (offline || state == PeerState.Disconnected || state == PeerState.ConnectingToMasterserver)
+            return;
+        session++;
+        PhotonServer.CancelAll();
+        LeftRoomCleanup();
+        state = PeerState.Disconnected;
+        Callback(c => c.OnConnectionFail(DisconnectCause.TimeoutDisconnect));
+        Callback(c => c.OnDisconnectedFromPhoton());
+    }
+
     /// <summary>The rooms listed in the lobby (visible rooms, lobby properties only); empty outside the lobby.</summary>
     public static RoomInfo[] GetRoomList()
     {

@@ -30,7 +30,10 @@ public static class PhotonServer
     private static readonly List<Message> queue = new List<Message>();
     private static PhotonHandler handler;
 
-    /// <summary>Stand-in switch: when false, ConnectUsingSettings ends in OnFailedToConnectToPhoton.</summary>
+    /// <summary>
+    /// Stand-in switch: when false, ConnectUsingSettings ends in OnFailedToConnectToPhoton, and a
+    /// client connected online loses its connection on its next frame.
+    /// </summary>
     public static bool Reachable = true;
 
     /// <summary>
@@ -47,6 +50,12 @@ public static class PhotonServer
         for (int i = 0; i < Math.Max(1, playerCount); i++)
             JoinRoom(room);
         return room.Name;
+    }
+
+    /// <summary>Stand-in member: every room the server holds, open or not, listed or not, with all its custom properties.</summary>
+    public static RoomInfo[] Rooms()
+    {
+        return rooms.Select(r => new RoomInfo(r.Name, r.Actors.Count, new Hashtable(r.CustomProperties))).ToArray();
     }
 
     /// <summary>Stand-in member: a fresh start: no rooms, reachable, nothing queued, the client disconnected and not offline.</summary>
@@ -153,6 +162,8 @@ public static class PhotonServer
     /// <summary>Runs, in order, what was queued on earlier frames, while the message queue runs.</summary>
     internal static void Dispatch()
     {
+        if (!Reachable)
+            PhotonNetwork.ConnectionLost();
         while (queue.Count > 0 && queue[0].Frame < Time.frameCount && PhotonNetwork.isMessageQueueRunning)
         {
             var message = queue[0];

@@ -13,10 +13,11 @@ public enum PeerState
     Joined
 }
 
-/// <summary>Why a connection failed or dropped; the stand-in only fails to connect.</summary>
+/// <summary>Why a connection failed or dropped; the stand-in fails to connect or times out.</summary>
 public enum DisconnectCause
 {
-    ExceptionOnConnect = 1023
+    ExceptionOnConnect = 1023,
+    TimeoutDisconnect = 1040
 }
 
 /// <summary>A player in a room; ID is the actor number (1 and up inside a room, -1 outside).</summary>
