@@ -62,6 +62,7 @@ namespace Host
                 case "look": Look(argument); break;
                 case "type": Type(words[1], words.Length > 2 ? words[2] : ""); break;
                 case "screen": Console.Out.Write(Screen()); break;
+                case "server": Server(argument); break;
                 case "quit": return false;
                 default: Console.Error.WriteLine("unknown command: " + line); break;
             }
@@ -88,6 +89,36 @@ namespace Host
         {
             if (watched == null || !watched.activeInHierarchy || SDKMigrationHelper.Instance == null || SDKMigrationHelper.Instance.cameraForUI == null) return;
             SDKMigrationHelper.Instance.cameraForUI.transform.parent.LookAt(watched.transform.position + Vector3.up);
+        }
+
+        /// <summary>
+        /// The game server and the other players, whom no second machine plays. "server down" /
+        /// "server up": the server can't be reached (connecting fails, a connection is lost) / can
+        /// again. "server room LEVEL MODE PLAYERS": that many other players hold a room of level
+        /// LEVEL (1 is the first) in game mode MODE (Normal, Survival), as NetworkNode makes them.
+        /// "server rooms": prints the rooms the server holds and where the user's client is.
+        /// </summary>
+        public void Server(string argument)
+        {
+            var words = (argument ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 1 && (words[0] == "down" || words[0] == "up"))
+                PhotonServer.Reachable = words[0] == "up";
+            else if (words.Length == 4 && words[0] == "room")
+                PhotonServer.AddRemoteRoom(null, int.Parse(words[3]), new ExitGames.Client.Photon.Hashtable
+                {
+                    { "map", int.Parse(words[1]) - 1 },
+                    { "mode", (int)Enum.Parse(typeof(ExampleProject.Enums.GameModes), words[2], true) },
+                    { "seed", 1 }
+                }, new[] { "map", "mode" });
+            else if (words.Length == 1 && words[0] == "rooms")
+            {
+                Console.WriteLine("Server");
+                foreach (var room in PhotonServer.Rooms())
+                    Console.WriteLine("  room " + room.name + ": " + room.playerCount + " players; " + string.Join(" ", room.customProperties.Select(p => p.Key + "=" + p.Value)));
+                Console.WriteLine("  you: " + (PhotonNetwork.offlineMode ? "offline" : PhotonNetwork.connectionStateDetailed.ToString())
+                    + (PhotonNetwork.room == null ? "" : " in room " + PhotonNetwork.room.name + " as player " + PhotonNetwork.networkingPeer.mLocalActor.ID));
+            }
+            else Console.Error.WriteLine("usage: server down | server up | server room LEVEL MODE PLAYERS | server rooms");
         }
 
         /// <summary>The user types the text into the active InputField of that name (named as for Look).</summary>
@@ -144,7 +175,7 @@ namespace Host
                 }
                 if (input != null) text.AppendLine("  {" + Handle(go, objects) + "} " + input.text);
                 else if (label != null && label.enabled && label.text != "") text.AppendLine("  " + Handle(go, objects) + ": " + label.text.Replace("\n", "\n    "));
-                else if (image != null && image.enabled && IsArt(image.sprite)) text.AppendLine("  " + Handle(go, objects) + " <" + image.sprite.name + ">");
+                else if (image != null && image.enabled && image.sprite != null && image.color.a > 0f) text.AppendLine("  " + Handle(go, objects) + " <" + image.sprite.name + ">");
                 Describe(child, objects, text, false);
             }
         }
