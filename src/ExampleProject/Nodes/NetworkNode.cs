@@ -291,6 +291,9 @@ namespace ExampleProject.Nodes
 
         public virtual void OnConnectionFail(DisconnectCause cause)
         {
+            // A connection lost after it was made goes back offline, as the toggle does.
+            if(connectState.Value != ConnectState.Disconnect)
+                SetOfflineMode();
         }
 
         public virtual void OnPhotonInstantiate(PhotonMessageInfo info)
