@@ -59,6 +59,7 @@ namespace ExampleProject.UIForms
         RoomData[] rooms = new RoomData[0];
         ConnectState currentConnectState = ConnectState.Disconnect;
         DateTime nextRoomsCheckDateTimeUTC = DateTime.UtcNow;
+        Coroutine clearingNotification;
         private void OnDestroy()
         {
             Debug.Log("OnDestroy InGame");
@@ -224,6 +225,9 @@ namespace ExampleProject.UIForms
         {
             if (state == currentConnectState)
                 return;
+            // A new status line keeps its full 2 seconds: the last one's clearing is stopped.
+            if (clearingNotification != null)
+                StopCoroutine(clearingNotification);
 
             if (state == ConnectState.TryToConnect)
                 localizator.Localize(ConnectionStateCapture, Texts.TryToConnect);
@@ -234,13 +238,13 @@ namespace ExampleProject.UIForms
                 // Relies on Texts having members named exactly like the ConnectState values shown
                 // here.
                 localizator.Localize(ConnectionStateCapture, (Texts)Enum.Parse(typeof(Texts), state.ToString()));
-                StartCoroutine(ClearConnectionNotification());
+                clearingNotification = StartCoroutine(ClearConnectionNotification());
             }
 
             if (state == ConnectState.Disconnect && currentConnectState == ConnectState.TryToConnect)
             {
                 localizator.Localize(ConnectionStateCapture, Texts.ErrorConnect);
-                StartCoroutine(ClearConnectionNotification());
+                clearingNotification = StartCoroutine(ClearConnectionNotification());
             }
         }
 
