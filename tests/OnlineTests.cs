@@ -1,0 +1,155 @@
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+using ExampleProject.Misc;
+using ExampleProject.UIForms;
+using ExitGames.Client.Photon;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Online rooms on the Photon stand-in, each job through the host's scene as a user clicks.</summary>
+    public class OnlineTests
+    {
+        [Fact]
+        public void MultiplayerConnectsAndShowsTheRoomsSinglePlayerAndAFailedConnectLeaveItOffline()
+        {
+            using var game = new Game();
+            game.Start();
+            // Other players hold a room of level 1; the first poll of the room list shows it.
+            AddRoom(0, 2);
+
+            game.Session.Look("MultiplayerConnect");
+            game.Session.Execute("press Submit");
+            Assert.Contains("ConnectionStateCapture: Connecting...", game.Screen);
+            game.Session.Look(null);
+            game.Session.Wait(0.8f);
+            Assert.Contains("ConnectionStateCapture: Connected", game.Screen);
+            Assert.Contains("[LevelButtons1] Players: 2", game.Screen);
+            Assert.Contains("[SinglePlayer] Single player\n", game.Screen);
+            Assert.Equal("MultiplayerBattleJoin", Marker());
+
+            game.Click("SinglePlayer");
+            Assert.Contains("ConnectionStateCapture: Disconnected", game.Screen);
+            Assert.Contains("[LevelButtons1] Level 1", game.Screen);
+            Assert.Equal("SingleBattle", Marker());
+            Assert.True(PhotonNetwork.offlineMode);
+
+            PhotonServer.Reachable = false;
+            game.Click("MultiplayerConnect");
+            Assert.Contains("ConnectionStateCapture: Connection failed", game.Screen);
+            Assert.Contains("[MultiplayerConnect] Multiplayer\n", game.Screen);
+            Assert.True(PhotonNetwork.offlineMode);
+            Assert.Empty(game.Errors);
+        }
+
+        [Fact]
+        public void ALostConnectionTakesTheMapOffline()
+        {
+            using var game = new Game();
+            game.Start();
+            game.Click("MultiplayerConnect");
+            Assert.Contains("[LevelButtons1] Players: 0", game.Screen);
+
+            PhotonServer.Reachable = false;
+            game.Session.Wait(0.2f);
+            Assert.Contains("ConnectionStateCapture: Disconnected", game.Screen);
+            Assert.Contains("[LevelButtons1] Level 1", game.Screen);
+            Assert.Contains("[MultiplayerConnect] Multiplayer\n", game.Screen);
+            Assert.True(PhotonNetwork.offlineMode);
+        }
+
+        [Fact]
+        public void ALevelClickWhileConnectedCreatesItsRoomOrJoinsTheOneTheMapShows()
+        {
+            using var game = new Game();
+            game.Start();
+            game.Click("MultiplayerConnect");
+            game.Click("LevelButtons1");
+            game.Until(() => game.Screen.Contains("Enemy1_"));
+            // A new room of level 1 on the server, this client its first player; the level's clock
+            // and enemies came through the synchronizer and the server.
+            Assert.Equal(0, PhotonNetwork.room.customProperties["map"]);
+            Assert.Equal(1, PhotonNetwork.room.customProperties["mode"]);
+            Assert.Equal(1, PhotonServer.Rooms().Single().playerCount);
+            Assert.Equal(1, Object.FindObjectOfType<GameSynchronizer>().GetComponent<PhotonView>().owner.ID);
+            Assert.Contains("PlayerIndicators1 <ActiveAvatarImage>", game.Screen);
+
+            game.Start();
+            AddRoom(0, 2);
+            game.Click("MultiplayerConnect");
+            game.Click("LevelButtons1");
+            game.Until(() => game.Screen.Contains("PlayerIndicators1"));
+            Assert.Equal("theirs", PhotonNetwork.room.name);
+            Assert.Equal(3, PhotonNetwork.networkingPeer.mLocalActor.ID);
+            Assert.Contains("PlayerIndicators1 <ActiveAvatarImage>", game.Screen);
+            Assert.Empty(game.Errors);
+        }
+
+        [Fact]
+        public void TheEndOfAnOnlineLevelLeavesTheRoomAndNextLevelGoesToTheNextRoom()
+        {
+            using var game = new Game();
+            game.Start();
+            game.Click("MultiplayerConnect");
+            game.Click("LevelButtons1");
+            game.Until(() => game.Screen.Contains("Enemy1_"));
+            var room = PhotonNetwork.room.name;
+            // Pause is for single player only.
+            game.Session.Execute("key Escape");
+            game.Session.Wait(0.5f);
+            Assert.DoesNotContain("Pause", game.Screen);
+
+            Fight(game);
+            Assert.Contains("[PlayAgainButton] Next level", game.Screen);
+            Assert.Null(PhotonNetwork.room);
+            Assert.Empty(PhotonServer.Rooms());
+
+            game.Click("PlayAgainButton");
+            game.Until(() => PhotonNetwork.room != null);
+            Assert.Equal(room + "_1", PhotonNetwork.room.name);
+            Assert.Equal(1, PhotonNetwork.room.customProperties["map"]);
+            game.Until(() => game.Screen.Contains("Enemy1_"));
+            Assert.Equal("Level2", Application.loadedLevelName);
+            Assert.Empty(game.Errors);
+        }
+
+        /// <summary>A room of other players for the level index, in normal mode, with the properties NetworkNode gives a room.</summary>
+        private static void AddRoom(int map, int players)
+        {
+            PhotonServer.AddRemoteRoom("theirs", players, new Hashtable { { "map", map }, { "mode", 1 }, { "seed", 7 } }, new[] { "map", "mode" });
+        }
+
+        /// <summary>The sprite of the first level's marker on the map.</summary>
+        private static string Marker()
+        {
+            return Object.FindObjectOfType<SelectLevel>().LevelButtons[0].GetComponent<Image>().sprite.name;
+        }
+
+        /// <summary>Fires at the nearest living enemy, half a second a step, until the results show; a minute at most.</summary>
+        private static void Fight(Game game)
+        {
+            for (int i = 0; i < 120 && !game.Screen.Contains("\nInGame\n"); i++)
+            {
+                var world = Regex.Match(game.Screen, @"you at \((\S+), \S+, (\S+)\)(.*)");
+                var me = Ground(world.Groups[1].Value, world.Groups[2].Value);
+                var nearest = Regex.Matches(world.Groups[3].Value, @"(Enemy\S+) at \((\S+), \S+, (\S+)\)")
+                    .OrderBy(m => (Ground(m.Groups[2].Value, m.Groups[3].Value) - me).sqrMagnitude).FirstOrDefault();
+                if (nearest != null)
+                {
+                    game.Session.Look(nearest.Groups[1].Value);
+                    game.Session.Execute("hold Fire1");
+                }
+                game.Session.Wait(0.5f);
+            }
+            game.Session.Execute("release Fire1");
+        }
+
+        private static Vector2 Ground(string x, string z)
+        {
+            return new Vector2(float.Parse(x, CultureInfo.InvariantCulture), float.Parse(z, CultureInfo.InvariantCulture));
+        }
+    }
+}
