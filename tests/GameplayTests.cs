@@ -140,11 +140,12 @@ namespace Tests
             var bonus = game.World().Keys.First(k => !k.StartsWith("Enemy") && k != "you");
             game.Session.Look(bonus);
             game.Session.Execute("axis Vertical 1");
-            for (int i = 0; i < 3 && !game.Messages.Any(m => m.StartsWith("[audio] BonusPickedUp")); i++)
-                game.Until(() => game.Messages.Any(m => m.StartsWith("[audio] BonusPickedUp")));
+            // A bonus picked up sounds, coins as coins.
+            System.Func<bool> picked = () => game.Messages.Any(m => m.StartsWith("[audio] BonusPickedUp") || m.StartsWith("[audio] CoinCollected"));
+            game.Until(picked);
             game.Session.Execute("axis Vertical 0");
+            Assert.True(picked());
             Assert.DoesNotContain(bonus, game.World().Keys);
-            Assert.Contains(game.Messages, m => m.StartsWith("[audio] BonusPickedUp"));
 
             game.Fight(() => game.Shown("NotificationText") == "Wave 4" || game.Screen.Contains("InGame"), 60f);
             Assert.Equal("Wave 4", game.Shown("NotificationText"));

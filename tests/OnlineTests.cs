@@ -1,6 +1,4 @@
-using System.Globalization;
 using System.Linq;
-using System.Text.RegularExpressions;
 using ExampleProject.Misc;
 using ExampleProject.UIForms;
 using ExitGames.Client.Photon;
@@ -102,7 +100,7 @@ namespace Tests
             game.Session.Wait(0.5f);
             Assert.DoesNotContain("Pause", game.Screen);
 
-            Fight(game);
+            game.Fight(() => game.Screen.Contains("\nInGame\n"), 60f);
             Assert.Contains("[PlayAgainButton] Next level", game.Screen);
             Assert.Null(PhotonNetwork.room);
             Assert.Empty(PhotonServer.Rooms());
@@ -126,30 +124,6 @@ namespace Tests
         private static string Marker()
         {
             return Object.FindObjectOfType<SelectLevel>().LevelButtons[0].GetComponent<Image>().sprite.name;
-        }
-
-        /// <summary>Fires at the nearest living enemy, half a second a step, until the results show; a minute at most.</summary>
-        private static void Fight(Game game)
-        {
-            for (int i = 0; i < 120 && !game.Screen.Contains("\nInGame\n"); i++)
-            {
-                var world = Regex.Match(game.Screen, @"you at \((\S+), \S+, (\S+)\)(.*)");
-                var me = Ground(world.Groups[1].Value, world.Groups[2].Value);
-                var nearest = Regex.Matches(world.Groups[3].Value, @"(Enemy\S+) at \((\S+), \S+, (\S+)\)")
-                    .OrderBy(m => (Ground(m.Groups[2].Value, m.Groups[3].Value) - me).sqrMagnitude).FirstOrDefault();
-                if (nearest != null)
-                {
-                    game.Session.Look(nearest.Groups[1].Value);
-                    game.Session.Execute("hold Fire1");
-                }
-                game.Session.Wait(0.5f);
-            }
-            game.Session.Execute("release Fire1");
-        }
-
-        private static Vector2 Ground(string x, string z)
-        {
-            return new Vector2(float.Parse(x, CultureInfo.InvariantCulture), float.Parse(z, CultureInfo.InvariantCulture));
         }
     }
 }

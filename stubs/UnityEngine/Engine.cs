@@ -255,6 +255,12 @@ namespace UnityEngine
             return co;
         }
 
+        internal static void StopCoroutine(Coroutine co)
+        {
+            co.Stopped = true;
+            coroutines.Remove(co);
+        }
+
         private static void Step(Coroutine co)
         {
             while (true)

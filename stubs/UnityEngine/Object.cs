@@ -236,6 +236,8 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 
+        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutine(routine); }
+
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             Engine.AddInvoke(this, methodName, time, repeatRate);
