@@ -126,18 +126,23 @@ namespace Tests
         }
 
         [Fact]
-        public void SurvivalOnceUnlockedRunsWavesBeyondTheLevelsAndABonusIsPickedUp()
+        public void SurvivalOnceUnlockedRunsWavesUntilThePlayerDiesAndABonusIsPickedUp()
         {
             using var game = new Game();
             game.Start();
-            game.Save(player => player.UnlockedLevelsCount = 3);
+            // The Berserk, who lasts longest, once levels 1 and 2 are done.
+            game.Save(player =>
+            {
+                player.UnlockedLevelsCount = 3;
+                player.CurrentCharacter = ExampleProject.EnumsLocalized.CharacterTypes.Berserk;
+            });
             game.Start();
             Assert.Contains("[SurvivalModeButton] Survival", game.Screen);
             game.Play("SurvivalModeButton");
 
             // Kills until a bonus drops, then walks onto it.
-            game.Fight(() => game.World().Keys.Any(k => !k.StartsWith("Enemy") && k != "you"), 60f);
-            var bonus = game.World().Keys.First(k => !k.StartsWith("Enemy") && k != "you");
+            string bonus = null;
+            game.Fight(() => (bonus = game.World().Keys.FirstOrDefault(k => !k.StartsWith("Enemy") && k != "you")) != null, 60f);
             game.Session.Look(bonus);
             game.Session.Execute("axis Vertical 1");
             // A bonus picked up sounds, coins as coins.
@@ -147,8 +152,12 @@ namespace Tests
             Assert.True(picked());
             Assert.DoesNotContain(bonus, game.World().Keys);
 
-            game.Fight(() => game.Shown("NotificationText") == "Wave 4" || game.Screen.Contains("InGame"), 60f);
-            Assert.Equal("Wave 4", game.Shown("NotificationText"));
+            // Waves go on beyond the levels' three, until the player dies.
+            bool fourthWave = false;
+            game.Fight(() => (fourthWave |= game.Shown("NotificationText") == "Wave 4") || game.Screen.Contains("InGame"), 60f);
+            Assert.True(fourthWave);
+            for (int i = 0; i < 60 && !game.Screen.Contains("InGame"); i++) game.Session.Wait(1f);
+            Assert.Contains("Game over.", game.Screen);
             Assert.Empty(game.Errors);
         }
     }
