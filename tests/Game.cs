@@ -73,7 +73,8 @@ namespace Tests
             Session.Execute("hold Fire1");
             for (float t = 0; t < seconds && !until(); t += 0.3f)
             {
-                var enemy = World().Where(x => x.Key.StartsWith("Enemy")).OrderBy(x => (x.Value - World()["you"]).sqrMagnitude).FirstOrDefault();
+                var world = World();
+                var enemy = world.Where(x => x.Key.StartsWith("Enemy")).OrderBy(x => (x.Value - world["you"]).sqrMagnitude).FirstOrDefault();
                 if (enemy.Key != null) Session.Look(enemy.Key);
                 Session.Wait(0.3f);
             }

@@ -130,11 +130,14 @@ namespace Tests
         {
             using var game = new Game();
             game.Start();
-            // The Berserk, who lasts longest, once levels 1 and 2 are done.
+            // A fully upgraded Berserk, who lasts longest, once levels 1 and 2 are done.
             game.Save(player =>
             {
                 player.UnlockedLevelsCount = 3;
                 player.CurrentCharacter = ExampleProject.EnumsLocalized.CharacterTypes.Berserk;
+                player.PerksBought[PerkIDs.StrongBody] = 3;
+                player.PerksBought[PerkIDs.FireBullets] = 3;
+                player.PerksBought[PerkIDs.BulletStormTank] = 3;
             });
             game.Start();
             Assert.Contains("[SurvivalModeButton] Survival", game.Screen);
@@ -152,10 +155,9 @@ namespace Tests
             Assert.True(picked());
             Assert.DoesNotContain(bonus, game.World().Keys);
 
-            // Waves go on beyond the levels' three, until the player dies.
-            bool fourthWave = false;
-            game.Fight(() => (fourthWave |= game.Shown("NotificationText") == "Wave 4") || game.Screen.Contains("InGame"), 60f);
-            Assert.True(fourthWave);
+            // Waves go on beyond the levels' three (each sounds as it starts), until the player dies.
+            game.Fight(() => game.Messages.Count(m => m == "[audio] NewWave") >= 4 || game.Screen.Contains("InGame"), 60f);
+            Assert.True(game.Messages.Count(m => m == "[audio] NewWave") >= 4);
             for (int i = 0; i < 60 && !game.Screen.Contains("InGame"); i++) game.Session.Wait(1f);
             Assert.Contains("Game over.", game.Screen);
             Assert.Empty(game.Errors);
