@@ -72,9 +72,13 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        /// <summary>Destroys every object and forgets scenes, prefabs, timers and input: a new start.</summary>
+        /// <summary>
+        /// Destroys every object, with OnDisable and OnDestroy as when the program quits, and forgets
+        /// scenes, prefabs, timers and input: a new start.
+        /// </summary>
         public static void Reset()
         {
+            foreach (var go in LiveObjects().Where(g => g.transform.parent == null)) DestroyNow(go);
             foreach (var go in objects.ToList()) MarkDestroyed(go);
             objects.Clear();
             behaviours.Clear();
