@@ -134,41 +134,34 @@ public class SyranexTrial2 : MonoBehaviour
 
     public IEnumerator _SendRegisterInfo(string email, string memberCode)
     {
-        lastError = string.Empty;
-        yield return new WaitForSeconds(RoundTripSeconds);
-        Refuse("register");
+        return Refused("register");
     }
 
     public IEnumerator CheckAccountActivation()
     {
-        lastError = string.Empty;
-        yield return new WaitForSeconds(RoundTripSeconds);
-        Refuse("account check");
+        return Refused("account check");
     }
 
     public IEnumerator _Join(string code)
     {
-        lastError = string.Empty;
-        yield return new WaitForSeconds(RoundTripSeconds);
-        Refuse("member code");
+        return Refused("member code");
     }
 
     public IEnumerator SendAndroidInApp(string purchaseJson)
     {
-        lastError = string.Empty;
-        yield return new WaitForSeconds(RoundTripSeconds);
-        Refuse("Android purchase");
+        return Refused("Android purchase");
     }
 
     public IEnumerator SendIOSInApp(string receipt)
     {
-        lastError = string.Empty;
-        yield return new WaitForSeconds(RoundTripSeconds);
-        Refuse("iOS purchase");
+        return Refused("iOS purchase");
     }
 
-    private void Refuse(string request)
+    /// <summary>A server round trip that ends refused.</summary>
+    private IEnumerator Refused(string request)
     {
+        lastError = string.Empty;
+        yield return new WaitForSeconds(RoundTripSeconds);
         lastError = RefusalText;
         Debug.Log("SyranexTrial2: " + request + " request refused by the licence server.");
     }
