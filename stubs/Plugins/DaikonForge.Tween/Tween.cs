@@ -205,10 +205,7 @@ namespace DaikonForge.Tween
         {
             if (!instance)
             {
-                bool prefabs = Engine.BuildingPrefabs;
-                Engine.BuildingPrefabs = false;
                 var go = new GameObject("DaikonForge.TweenManager");
-                Engine.BuildingPrefabs = prefabs;
                 DontDestroyOnLoad(go);
                 instance = go.AddComponent<TweenManager>();
             }
