@@ -94,12 +94,16 @@ namespace Host
             }, lengths);
         }
 
-        /// <summary>The map's markers and toggles are fill-image buttons with their fill and captions.</summary>
+        /// <summary>
+        /// The map's markers and toggles are fill-image buttons with their fill and captions. The
+        /// markers past the trial's free part (levels 1 and 2) are locked until the game is bought.
+        /// </summary>
         private static void SelectLevelButtons(SelectLevel form)
         {
-            foreach (var marker in form.LevelButtons)
+            for (int i = 0; i < form.LevelButtons.Length; i++)
             {
-                marker.gameObject.AddComponent<FillImageButton>();
+                var marker = form.LevelButtons[i];
+                marker.gameObject.AddComponent<FillImageButton>().ButtonType = i < 2 ? SimpleButtonView.ButtonTrialType.Default : SimpleButtonView.ButtonTrialType.Locked;
                 Prefabs.Child<Image>(marker, "FillImage");
                 Prefabs.Child<RectTransform>(marker, "TextStatic");
             }

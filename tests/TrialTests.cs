@@ -85,14 +85,24 @@ namespace Tests
         }
 
         [Fact]
-        public void PlayAgainAfterLevelTwoShowsTheTrialPanelsInsteadOfTheNextLevel()
+        public void AfterLevelsOneAndTwoLevelThreeStaysLockedOnTheMapAndNextLevelShowsTheTrialPanels()
         {
+            // Levels 1 and 2 completed, as the game play node reports them to the player state.
+            GameProgressAggregator progress = null;
+            for (byte number = 1; number <= 2; number++)
+            {
+                progress = new GameProgressAggregator(CharacterTypes.Warrior, number, GameModes.Normal);
+                progress.CurrentGameResult.Value = GameResults.LevelCompleted;
+                NodesController.GetExistingNode<PlayerState>().OnGameLevelCompleted(progress);
+            }
+            var level = Application.loadedLevelName;
+            Assert.Contains("[LevelButtons3] Level 3 (off)", Do("wait 0.5"));
+            Assert.DoesNotContain("VRHUD", Do("look LevelButtons3", "wait 2.5", "press Submit", "look", "wait 1"));
+            Assert.Equal(level, Application.loadedLevelName);
+
             // The end of level 2, as the game play node reports it to the UI node.
             NodesController.GetExistingNodeOrCreateNew<GamePlayNode>().LevelNumber = 2;
-            var progress = new GameProgressAggregator(CharacterTypes.Warrior, 2, GameModes.Normal);
-            progress.CurrentGameResult.Value = GameResults.LevelCompleted;
             NodesController.GetExistingNode<UI>().OnGameSessionEnded(progress);
-            var level = Application.loadedLevelName;
 
             Assert.Contains("[PlayAgainButton] Next level", Do("wait 1"));
             var screen = Do("look PlayAgainButton", "press Submit", "wait 1");
