@@ -112,7 +112,7 @@ namespace Tests
         }
 
         [Fact]
-        public void SpaceReloadsTheSceneWhoseComponentsStartAgainAndTheMenusOpen()
+        public void SpaceReloadsTheSceneWhoseComponentsStartAgainAndTheMenusOpenAndALevelStarts()
         {
             var watch = new GameObject("BaseWatch").AddComponent<BaseWatch>();
             UnityEngine.Object.DontDestroyOnLoad(watch);
@@ -122,6 +122,8 @@ namespace Tests
             Assert.Contains("[NextButton] Next", screen);
             Assert.Equal(Vector3.zero, watch.BasePosition);
             Assert.Equal(2, log.ToString().Split("Log: DeviceID: " + SystemInfo.deviceUniqueIdentifier).Length - 1);
+            Assert.Contains("VRHUD", Do("look LevelButtons1", "press Submit", "look", "wait 3"));
+            Assert.Equal("Level1", Application.loadedLevelName);
             Assert.DoesNotContain("Error: ", log.ToString());
             Assert.DoesNotContain("Exception: ", log.ToString());
         }

@@ -315,6 +315,12 @@ namespace ExampleProject
 				{
 					DestroyImmediate(FindObjectOfType<GameCenterPanelScript>());
 				}
+			// The VR camera rig that SDKMigrationHelper kept across loads, so that the reloaded
+			// game makes and keeps its own.
+			if (SDKMigrationHelper.Instance != null && SDKMigrationHelper.Instance.VRCam != null)
+			{
+				DestroyImmediate(SDKMigrationHelper.Instance.VRCam.gameObject);
+			}
 
             NodesController.IsQuittingNodeSystem = false;
 
