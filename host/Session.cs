@@ -142,8 +142,9 @@ namespace Host
             var figures = objects.Where(go => (go.GetComponent<ExampleProject.EntityControllers.EnemyController>() != null && go.GetComponent<Collider>() != null)
                 || go.GetComponent<ExampleProject.Misc.BonusController>() != null).ToList();
             var self = objects.FirstOrDefault(go => go.GetComponent<ExampleProject.EntityControllers.PlayerController>() != null);
+            var camera = objects.FirstOrDefault(go => go.GetComponent<ExampleProject.Misc.CameraFollow>() != null);
             if (self != null)
-                text.AppendLine("World").AppendLine("  you at " + self.transform.position + (figures.Count > 0 ? "; " : "")
+                text.AppendLine("World").AppendLine("  you at " + self.transform.position + (camera != null ? "; camera at " + camera.transform.position : "") + (figures.Count > 0 ? "; " : "")
                     + string.Join("; ", figures.Select(go => Handle(go, objects) + " at " + go.transform.position)));
             foreach (var root in forms.Concat(canvases.Where(c => !canvases.Any(o => o != c && c.transform.IsChildOf(o.transform)))))
             {

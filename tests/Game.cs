@@ -82,7 +82,7 @@ namespace Tests
             return until();
         }
 
-        /// <summary>What screen's World line shows: the player ("you"), the living enemies and the bonuses, by handle.</summary>
+        /// <summary>What screen's World line shows: the player ("you"), the camera, the living enemies and the bonuses, by handle.</summary>
         internal Dictionary<string, Vector3> World()
         {
             var line = Screen.Split('\n').SkipWhile(l => l != "World").Skip(1).FirstOrDefault() ?? "";

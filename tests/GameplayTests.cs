@@ -110,11 +110,24 @@ namespace Tests
         }
 
         [Fact]
-        public void CCyclesTheCameraModesOnTheHud()
+        public void CCyclesTheCameraModesOnTheHudAndTheCameraTakesThem()
         {
             using var game = new Game();
             game.Start();
             game.Play("LevelButtons1");
+
+            // SceneFixed, once the level's first jump is over: the camera rests at the level's fixed
+            // point, and the stick moves the player straight right.
+            game.Session.Wait(1f);
+            game.Session.Execute("key C");
+            game.Session.Wait(3f);
+            Assert.Equal("SceneFixed (2.0)", game.Shown("CameraMode"));
+            Assert.Equal(new Vector3(0f, 12f, -12f), game.World()["camera"]);
+            game.Session.Execute("axis Horizontal 1");
+            game.Session.Wait(1f);
+            game.Session.Execute("axis Horizontal 0");
+            var you = game.World()["you"];
+            Assert.True(you.x > 3f && Mathf.Abs(you.z) < 0.5f);
 
             var modes = Enumerable.Range(0, 4).Select(i =>
             {
@@ -122,7 +135,12 @@ namespace Tests
                 game.Session.Wait(0.6f);
                 return game.Shown("CameraMode");
             });
-            Assert.Equal(new[] { "SceneFixed (2.0)", "SceneFixedWithAIM (2.1)", "ThirdPerson (1.0)", "ThirdPersonSensitivity2 (1.2)" }, modes.ToArray());
+            Assert.Equal(new[] { "SceneFixedWithAIM (2.1)", "ThirdPerson (1.0)", "ThirdPersonSensitivity2 (1.2)", "SceneFixed (2.0)" }, modes.ToArray());
+
+            // SceneFixedWithAIM, seen from the fixed point toward a player on the right, picks the fixed camera on the right.
+            game.Session.Execute("key C");
+            game.Session.Wait(3f);
+            Assert.Equal(new Vector3(12f, 10f, -8f), game.World()["camera"]);
         }
 
         [Fact]
@@ -145,7 +163,7 @@ namespace Tests
 
             // Kills until a bonus drops, then walks onto it.
             string bonus = null;
-            game.Fight(() => (bonus = game.World().Keys.FirstOrDefault(k => !k.StartsWith("Enemy") && k != "you")) != null, 60f);
+            game.Fight(() => (bonus = game.World().Keys.FirstOrDefault(k => !k.StartsWith("Enemy") && k != "you" && k != "camera")) != null, 60f);
             game.Session.Look(bonus);
             game.Session.Execute("axis Vertical 1");
             // A bonus picked up sounds, coins as coins.

@@ -45,10 +45,11 @@ namespace ExampleProject.Misc
         }
 
         /// <summary>
-        /// Moves there at once; the current target stays.
+        /// Moves there at once and rests there; a target to follow is set afterwards.
         /// </summary>
         public void Jump(Vector3 position)
         {
+            SetTarget(position);
             transform.position = position;
         }
 

@@ -858,7 +858,7 @@ namespace ExampleProject.Nodes
               var minAngle = float.MaxValue;
               var minAngleCameraIndex = 0;
               for (int i = 0; i < geometryLevelController.FixedCameraPositionsSet.Length; i++) {
-                var angle = Vector3.Angle(VRCameraInstance.transform.forward, VRCameraInstance.transform.position - geometryLevelController.FixedCameraPositionsSet[i].position);
+                var angle = Vector3.Angle(VRCameraInstance.transform.forward, geometryLevelController.FixedCameraPositionsSet[i].position - VRCameraInstance.transform.position);
                 if (angle < minAngle) {
                   minAngle = angle;
                   minAngleCameraIndex = i;
@@ -978,9 +978,10 @@ namespace ExampleProject.Nodes
 
       cameraTeleportController = new CameraTeleportController(
         () => {
-          // The target yaw is signed by the x side, so a forward pointing to the right gives a
-          // positive angle; the rotation added is the difference from the current yaw.
-          var newYAngle = Vector3.Angle(newForward, Vector3.forward) * Mathf.Sign(newForward.x);
+          // The target yaw is the heading on the ground, signed by the x side, so a forward
+          // pointing to the right gives a positive angle; the rotation added is the difference
+          // from the current yaw.
+          var newYAngle = Vector3.Angle(new Vector3(newForward.x, 0f, newForward.z), Vector3.forward) * Mathf.Sign(newForward.x);
           VRCameraInstance.GetComponent<CameraFollow>().Jump(newPosition);
           SDKMigrationHelper.Instance.AddYRotation(newYAngle - SDKMigrationHelper.Instance.GetYRotation());
         },
