@@ -107,6 +107,8 @@ public class VRInputExtensions : VRInputModule {
         // Handle input 
         if (Input.GetButtonDown(submitButtonName) && currentLook != null) {
             SimulatePress();
+            // The dwell starts over, as after a dwell click.
+            lookTimer = Time.realtimeSinceStartup + timeToLookPress * 3f;
         }
 
         if (currentLook != null) {
@@ -275,9 +277,11 @@ public class VRInputExtensions : VRInputModule {
         }
         else {
             lastActiveButton = null;
-            // The bar reference is dropped without hiding it; a bar already shown stays active on
-            // its canvas.
-            circleProgressBar = null;
+            if (circleProgressBar != null)
+            {
+                circleProgressBar.gameObject.SetActive(false);
+                circleProgressBar = null;
+            }
             // Laser tag something else - make sure the eventSystem doesn't think we are interacting with anything
             eventSystem.SetSelectedGameObject(null);
             cursor = null;

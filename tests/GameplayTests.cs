@@ -1,4 +1,6 @@
 using System.Linq;
+using EasyStartPack.NodeSystem;
+using ExampleProject.Data;
 using ExampleProject.Enums;
 using UnityEngine;
 using Xunit;
@@ -25,7 +27,28 @@ namespace Tests
             game.Session.Execute("axis Horizontal 1");
             game.Session.Wait(1f);
             game.Session.Execute("axis Horizontal 0");
-            Assert.True(game.World()["you"].x > start.x + 2f);
+            var released = game.World()["you"];
+            Assert.True(released.x > start.x + 2f);
+            // A released stick stops him; only the figure's short lag behind his place is made up.
+            game.Session.Wait(1f);
+            Assert.True(game.World()["you"].x < released.x + 1f);
+            Assert.Empty(game.Errors);
+        }
+
+        [Fact]
+        public void TheHudCountsTheBossesAmongTheKills()
+        {
+            using var game = new Game();
+            game.Start();
+            // A session as the game play node hands it to the UI node, the player armed as it revives
+            // him: a boss killed, then seven others.
+            var progress = new GameProgressAggregator(ExampleProject.EnumsLocalized.CharacterTypes.Warrior, 1, GameModes.Normal);
+            progress.CurrentWeapon.Value = Game.Settings().WeaponEquippedByDefault;
+            NodesController.GetExistingNode<ExampleProject.Nodes.UI>().OnGameSessionStarted(progress);
+            game.Until(() => game.Screen.Contains("VRHUD"));
+            progress.GameKillsBosses.Value = 1;
+            progress.GameKillsNormal.Value = 7;
+            Assert.Equal("8", game.Shown("KillsText"));
             Assert.Empty(game.Errors);
         }
 

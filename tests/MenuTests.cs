@@ -138,7 +138,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AGazeDwellClicksButALockedLevelMarkerGivesNoClick()
+        public void AGazeDwellOrASubmitClicksOnceButALockedLevelMarkerGivesNoClick()
         {
             using var game = new Game();
             var session = game.Start();
@@ -146,6 +146,17 @@ namespace Tests
             session.Look("NextButton");
             session.Wait(2.5f);
             Assert.Contains("Caption: Scout", game.Screen);
+
+            // Submit clicks before the dwell ends, and the dwell starts over: no second click.
+            session.Look("PreviousButton");
+            session.Wait(1.5f);
+            session.Execute("press Submit");
+            session.Wait(1f);
+            Assert.Contains("Caption: Warrior", game.Screen);
+            // A gaze that leaves for nothing hides the progress bar.
+            session.Look(null);
+            session.Wait(0.5f);
+            Assert.DoesNotContain("VRprogressBar", game.Screen);
 
             session.Look("LevelButtons2");
             session.Wait(2.5f);

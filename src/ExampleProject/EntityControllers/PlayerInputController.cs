@@ -265,12 +265,8 @@ namespace ExampleProject.EntityControllers
             //player control
             bool moveCommand = (manualMoveDirection != null && manualMoveDirection.Value.sqrMagnitude > .01f);
 
-            if (moveCommand)
-            {
-                // The target is cleared only at construction. Releasing input keeps the player
-                // moving toward the last target.
-                playerObjectTarget = moveCommand ? virtualPosition + manualMoveDirection.Value : (Vector3?)null;
-            }
+            // Releasing input clears the target, so the player stops.
+            playerObjectTarget = moveCommand ? virtualPosition + manualMoveDirection.Value : (Vector3?)null;
 
             if (nextRunOrIdleEventSendTime <= sessionTime)
             {

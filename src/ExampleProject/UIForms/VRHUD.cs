@@ -175,9 +175,6 @@ namespace ExampleProject.UIForms
 
             NotificationPanelActive(false);
 
-            // This second subscription writes only the normal kill count into KillsText, alongside
-            // the boss-plus-normal total written by showKills.
-            gameProgressAggregator.GetGameKillsNormal().Get(KillsText, kills => this.KillsText.text = kills.ToString());
             // Progress is inverted, so the image starts full and empties as reloading completes.
             gameProgressAggregator.GetCurrentReloadingProgress().Get(ReloadImage, progress => this.ReloadImage.fillAmount = 1 - progress);
 
