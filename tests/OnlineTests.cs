@@ -1,4 +1,6 @@
 using System.Linq;
+using ExampleProject.DTO.Packets;
+using ExampleProject.EntityControllers;
 using ExampleProject.Misc;
 using ExampleProject.UIForms;
 using ExitGames.Client.Photon;
@@ -112,6 +114,19 @@ namespace Tests
             game.Until(() => game.Screen.Contains("Enemy1_"));
             Assert.Equal("Level2", Application.loadedLevelName);
             Assert.Empty(game.Errors);
+        }
+
+        [Fact]
+        public void APlayerShownFromPacketsInterpolatesBetweenThemAndStandsOnTheLastAtItsTime()
+        {
+            var player = new GameObject("Player").AddComponent<PlayerController>();
+            player.gameObject.AddComponent<Animator>();
+            player.Move(new PlayerMoved { NewPositionX = 0f, TimeStamp = 1f });
+            player.Move(new PlayerMoved { NewPositionX = 4f, TimeStamp = 2f });
+            player.UpdateSessionTime(1.5f, 0.02f);
+            Assert.Equal(new Vector3(2f, 0f, 0f), player.transform.position);
+            player.UpdateSessionTime(2f, 0.02f);
+            Assert.Equal(new Vector3(4f, 0f, 0f), player.transform.position);
         }
 
         /// <summary>A room of other players for the level index, in normal mode, with the properties NetworkNode gives a room.</summary>

@@ -75,12 +75,12 @@ namespace ExampleProject.EntityControllers
             {
 
                 int p0 = 0;
-                // Before the first stamp, the first segment is used. After the last stamp, the
-                // last segment is used. Otherwise the loop finds the segment whose end is later
+                // Before the first stamp, the first segment is used. At or after the last stamp,
+                // the last segment is used. Otherwise the loop finds the segment whose end is later
                 // than sessionTime.
                 if (remotePacketsQueueMove[0].TimeStamp > sessionTime)
                     p0 = 0;
-                else if (remotePacketsQueueMove[remotePacketsQueueMove.Count - 1].TimeStamp < sessionTime)
+                else if (remotePacketsQueueMove[remotePacketsQueueMove.Count - 1].TimeStamp <= sessionTime)
                     p0 = remotePacketsQueueMove.Count - 2;
                 else
                 {
