@@ -193,7 +193,8 @@ public class VRInputExtensions : VRInputModule {
                             var coef = (currentCanvas.GetComponent<RectTransform>().rect.width +
                                         currentCanvas.GetComponent<RectTransform>().rect.height)* 0.0003F;
                             circleProgressBar.sprite = circleProgressBarSprite;
-                            circleProgressBar.GetComponent<RectTransform>().sizeDelta = circleProgressBarSprite.rect.size * coef;
+                            if (circleProgressBarSprite != null)
+                                circleProgressBar.GetComponent<RectTransform>().sizeDelta = circleProgressBarSprite.rect.size * coef;
                             circleProgressBar.type = Image.Type.Filled;
                             circleProgressBar.fillMethod = Image.FillMethod.Horizontal;
                             circleProgressBar.fillOrigin = 0;

@@ -53,6 +53,28 @@ namespace Tests
         }
 
         [Fact]
+        public void ANoticeOfNoTypeIsDroppedAndTheNoticesQueuedBeforeItStillShow()
+        {
+            using var game = new Game();
+            game.Start();
+            // Settings with no notice for a new weapon: its type is Nothing.
+            var settings = ExampleProject.FlowController.Instance.DefaultGameSettingsKeeper.GameSettings;
+            settings.Notifications.Events = settings.Notifications.Events.Where(e => e.Event != TriggerConditionTypes.NewWeaponUsed).ToArray();
+            var progress = new GameProgressAggregator(ExampleProject.EnumsLocalized.CharacterTypes.Warrior, 1, GameModes.Normal);
+            progress.CurrentWeapon.Value = settings.WeaponEquippedByDefault;
+            NodesController.GetExistingNode<ExampleProject.Nodes.UI>().OnGameSessionStarted(progress);
+            game.Until(() => game.Screen.Contains("VRHUD"));
+
+            TriggerEvent.NewWave(1);
+            TriggerEvent.NewWave(2);
+            TriggerEvent.NewWeaponUsed(settings.WeaponEquippedByDefault, 1);
+            Assert.Equal("Wave 1", game.Shown("NotificationText"));
+            game.Session.Wait(2.5f);
+            Assert.Equal("Wave 2", game.Shown("NotificationText"));
+            Assert.Empty(game.Errors);
+        }
+
+        [Fact]
         public void ClearingLevelOneCountsTheShotsAndKillsPaysAndUnlocksLevelTwo()
         {
             using var game = new Game();

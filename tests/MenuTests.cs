@@ -142,6 +142,8 @@ namespace Tests
         {
             using var game = new Game();
             var session = game.Start();
+            // A VR camera with no progress bar picture: the bar is made transparent.
+            Object.FindObjectOfType<VRInputExtensions>().SetProgressBarTexture(null);
 
             session.Look("NextButton");
             session.Wait(2.5f);

@@ -22,8 +22,8 @@ namespace EasyStartPack.UniversalInputController
         internal Vector2 ScreenPositionYRevertedPrevious { get { var pos = ScreenPositionPrevious; return new Vector2(pos.x, Screen.height- pos.y); } }
         internal Vector2 ScreenPositionYRevertedCurrent { get { var pos = ScreenPositionCurrent; return new Vector2(pos.x, Screen.height - pos.y); } }
         internal Vector2 ScreenPositionYRevertedStart { get { var pos = ScreenPositionStart; return new Vector2(pos.x, Screen.height - pos.y); } }
-        internal Vector2 ScreenPositionYRevertedOffsetFromStart { get { var pos = ScreenPositionOffsetFromStart; return new Vector2(pos.x, Screen.height - pos.y); } }
-        internal Vector2 ScreenPositionYRevertedOffsetFromPrevious { get { var pos = ScreenPositionOffsetFromPrevious; return new Vector2(pos.x, Screen.height - pos.y); } }
+        internal Vector2 ScreenPositionYRevertedOffsetFromStart { get { var pos = ScreenPositionOffsetFromStart; return new Vector2(pos.x, -pos.y); } }
+        internal Vector2 ScreenPositionYRevertedOffsetFromPrevious { get { var pos = ScreenPositionOffsetFromPrevious; return new Vector2(pos.x, -pos.y); } }
 
         internal HitTypes HitType { get; private set; }
         internal bool IsMouseButton { get { return HitType == HitTypes.MouseLeft || HitType == HitTypes.MouseRight || HitType == HitTypes.MouseMiddle; } }

@@ -40,9 +40,11 @@ namespace ExampleProject.UI
                     currentState = aimStates.StartShow;
                     image.enabled = true;
 
+                    // Stopped, not fast-forwarded: the hide tween's completion would disable
+                    // the image and set Hiden after this show.
                     if(close!=null)
                     {
-                        close.FastForward();
+                        close.Stop();
                     }
                     start = new Tween<Color>()
                     .SetStartValue(image.color)
@@ -72,7 +74,7 @@ namespace ExampleProject.UI
 
                     if(start!=null)
                     {
-                        start.FastForward();
+                        start.Stop();
                     }
                     close = new Tween<Color>()
                       .SetStartValue(image.color)

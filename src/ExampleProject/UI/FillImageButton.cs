@@ -51,6 +51,10 @@ namespace ExampleProject.UI
             {
                 FillImage.fillAmount = 0;
             }
+            if (loop != null)
+            {
+                StopCoroutine(loop);
+            }
             loop = null;
         }
         IEnumerator FillBarLoop()

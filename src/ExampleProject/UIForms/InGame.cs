@@ -70,6 +70,7 @@ namespace ExampleProject.UIForms
 			#region play button
 
 			bool playAgainStartsNextLevel = false;
+			bool playAgainStartsSurvival = false;
 
 			gameProgressAggregator.GetCurrentGameResult().Get(PlayAgainButton, (GameResults result) =>
 				{
@@ -93,6 +94,9 @@ namespace ExampleProject.UIForms
                                 if(state == ConnectState.Disconnect)
                                 {
                                     localizator.Localize(PlayAgainButton, EnumsLocalized.Buttons.SurvivalMode);
+                                    // The last level has no next one: survival takes the button's place.
+                                    playAgainStartsSurvival = true;
+                                    PlayAgainButton.onClick.RemoveAllListeners();
                                     PlayAgainButton.onClick.AddListener(() => 
                                         {
                                             onSurvivalModeButton();
@@ -109,7 +113,7 @@ namespace ExampleProject.UIForms
                         SyranexTrial2.instance.TriLast(false, false);
                     });
             }
-            else
+            else if (!playAgainStartsSurvival)
             {
                 PlayAgainButton.onClick.RemoveAllListeners();
                 PlayAgainButton.onClick.AddListener(() =>

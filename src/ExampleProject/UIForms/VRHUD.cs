@@ -269,8 +269,13 @@ namespace ExampleProject.UIForms
 
         void MakeNotification(Notification notification)
         {
-            // Nothing-type notices are never shown, and they also stay in the list.
-            if (notificationPanelBusy || notification.type == NotificationType.Null) return;
+            // Nothing-type notices are never shown; one is ended at once, so the queue moves on.
+            if (notificationPanelBusy) return;
+            if (notification.type == NotificationType.Null)
+            {
+                endNotification(notification);
+                return;
+            }
 
             switch (notification.type)
             {

@@ -60,9 +60,9 @@ namespace ExampleProject.UIForms.UpgradesForm
                         }
                         if (Button != null)
                         {
-                            // A listener is added on each change and none is removed, so after a
-                            // purchase one click fires the callback once per level count seen so
-                            // far.
+                            // The listener of the previous count is replaced, so one click
+                            // reports the current count once.
+                            Button.onClick.RemoveAllListeners();
                             Button.onClick.AddListener(
                                 delegate()
                                 {
