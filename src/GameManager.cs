@@ -8,6 +8,7 @@ public class GameManager : MonoBehaviour
 {
     public static GameManager Instance;
     public GameObject BasePrefab;
+    private GameObject spawnedBase;
 
     private void Awake()
     {
@@ -17,19 +18,19 @@ public class GameManager : MonoBehaviour
 
     private void Start()
     {
-        GameObject go = Instantiate(BasePrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        spawnedBase = Instantiate(BasePrefab, Vector3.zero, Quaternion.identity) as GameObject;
     }
 
     public void DestroyBase()
     {
-        if (BasePrefab != null)
+        if (spawnedBase != null)
         {
-            Destroy(BasePrefab);
+            Destroy(spawnedBase);
         }
     }
 
     public void MakeBase()
     {
-        GameObject go = Instantiate(BasePrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        spawnedBase = Instantiate(BasePrefab, Vector3.zero, Quaternion.identity) as GameObject;
     }
 }

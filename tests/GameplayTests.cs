@@ -1,7 +1,10 @@
 using System.Linq;
 using EasyStartPack.NodeSystem;
 using ExampleProject.Data;
+using ExampleProject.DTO;
+using ExampleProject.DTO.Packets;
 using ExampleProject.Enums;
+using ExampleProject.Misc;
 using UnityEngine;
 using Xunit;
 
@@ -11,7 +14,7 @@ namespace Tests
     public class GameplayTests
     {
         [Fact]
-        public void ALevelMarkerStartsLevelOneWithItsHudAndTheAxesMoveThePlayer()
+        public void ALevelMarkerStartsLevelOneWithItsHudAndTheAxesMoveThePlayerAndAnEnemysWaveBombHurtsHim()
         {
             using var game = new Game();
             game.Start();
@@ -32,6 +35,16 @@ namespace Tests
             // A released stick stops him; only the figure's short lag behind his place is made up.
             game.Session.Wait(1f);
             Assert.True(game.World()["you"].x < released.x + 1f);
+
+            // A bomber's wave, as an enemy drops it beside him.
+            var you = game.World()["you"];
+            Object.FindObjectOfType<GameSynchronizer>().Send(OpCodes.BombSpawn, new BombSpawn
+            {
+                BombSettings = new BombSettings { BombType = BombTypes.Wave, ExplosionPrefab = NetworkPrefabsList.BombWaveEffect, ExplosionRadius = 3f, Damage = new DamageProfile { BasicAttack = 10 } },
+                Source = ProjectilesController.ProjectileSource.Enemy, SpawnPointX = you.x + 1.5f, SpawnPointZ = you.z
+            });
+            game.Session.Wait(0.05f);
+            Assert.NotEqual("Health 100/100", game.Shown("PlayerHealth"));
             Assert.Empty(game.Errors);
         }
 

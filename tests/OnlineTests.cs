@@ -1,5 +1,9 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using ExampleProject;
 using ExampleProject.DTO.Packets;
+using ExampleProject.Enums;
 using ExampleProject.EntityControllers;
 using ExampleProject.Misc;
 using ExampleProject.UIForms;
@@ -7,6 +11,7 @@ using ExitGames.Client.Photon;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Tests
 {
@@ -117,16 +122,59 @@ namespace Tests
         }
 
         [Fact]
-        public void APlayerShownFromPacketsInterpolatesBetweenThemAndStandsOnTheLastAtItsTime()
+        public void APlayerShownFromPacketsInterpolatesBetweenThemAndStandsOnTheLastAtItsTimeAndShootsWhenAShotsTimeComes()
         {
             var player = new GameObject("Player").AddComponent<PlayerController>();
-            player.gameObject.AddComponent<Animator>();
+            var animator = player.gameObject.AddComponent<Animator>();
             player.Move(new PlayerMoved { NewPositionX = 0f, TimeStamp = 1f });
             player.Move(new PlayerMoved { NewPositionX = 4f, TimeStamp = 2f });
             player.UpdateSessionTime(1.5f, 0.02f);
             Assert.Equal(new Vector3(2f, 0f, 0f), player.transform.position);
             player.UpdateSessionTime(2f, 0.02f);
             Assert.Equal(new Vector3(4f, 0f, 0f), player.transform.position);
+
+            player.Fire(new ProjectileStart { StartFlightTime = 3f, PlayerFireAnimation = "Fire", LaunchAngles = new short[] { 0 } });
+            player.UpdateSessionTime(2.5f, 0.02f);
+            Assert.Equal("Run", animator.LastTrigger);
+            player.UpdateSessionTime(3f, 0.02f);
+            Assert.Equal("Fire", animator.LastTrigger);
+        }
+
+        [Fact]
+        public void AClockWithNoTimeOfItsOwnLeavesASyncRequestUnansweredUntilARestartGivesItOne()
+        {
+            var gate = new Dictionary<OpCodes, Action<byte[]>>();
+            var answers = new List<TimeSynchronize>();
+            new TimeController(gate, answers.Add);
+            var request = new TimeSynchronize { SynchroznierID = 5 }.GetAsStream();
+            gate[OpCodes.TimeSynchronize](request);
+            Assert.Empty(answers);
+
+            gate[OpCodes.Restart](new Restart().GetAsStream());
+            gate[OpCodes.TimeSynchronize](request);
+            Assert.Equal((5, true), (answers.Single().SynchroznierID, answers.Single().IsAnswer));
+        }
+
+        [Fact]
+        public void AnEnemyWhoseDeathCameBeforeItSpawnedDiesAtOnceAndTakesNoOthersState()
+        {
+            using var game = new Game();
+            game.Start();
+            var gate = new Dictionary<OpCodes, Action<byte[]>>();
+            var enemies = new EnemiesController(FlowController.Instance.DefaultGameSettingsKeeper.GameSettings,
+                (point, damage, multiplier) => { }, shot => { }, bomb => { }, count => { }, (boss, point, mine) => { }, null,
+                hit => { }, owner => { }, list => { }, death => { }, list => { }, new TimeController(gate, answer => { }), 1, true, gate);
+            // A device joining a room: the room's state list, then a death, arrive before those enemies spawn here.
+            var state = new Dictionary<uint, EnemyState> { { 7, new EnemyState { positionX = 5f, positionZ = 5f, lives = 12 } } };
+            gate[OpCodes.EnemyStateList](new EnemyStateList { IsAnswer = true, list = state }.GetAsStream());
+            gate[OpCodes.EnemyDeath](new EnemyDeath { number = 7 }.GetAsStream());
+            var area = new GameObject("area").AddComponent<BoxCollider>();
+            var prefab = FlowController.Instance.EnemiesPrefabs[0];
+            enemies.CreateEnemy(prefab, area, 3, out _);
+            enemies.CreateEnemy(prefab, area, 7, out _);
+
+            Assert.Equal(1, enemies.EnemiesCount);
+            Assert.Equal(prefab.HealthPoints, Object.FindObjectsOfType(typeof(EnemyController)).Cast<EnemyController>().Single(e => e.number == 3).HealthPoints);
         }
 
         /// <summary>A room of other players for the level index, in normal mode, with the properties NetworkNode gives a room.</summary>

@@ -351,9 +351,6 @@ namespace ExampleProject.EntityControllers
                         Array.Copy(DeathList, i + 1, DeathList, i, numberToMove);
                     }
                     Array.Resize(ref DeathList, DeathList.Length - 1);
-                    // This extra decrement skips the body just before the removed one for this
-                    // frame.
-                    i--;
                 }
             }
         }
@@ -444,10 +441,11 @@ namespace ExampleProject.EntityControllers
             };
             onEnemyCountChanged((uint)enemies.Length);
             // This number was already reported dead, possibly before it spawned here, so it dies
-            // at once at the far-off placeholder point.
+            // at once at the far-off placeholder point and takes no state.
             if (IndexOfUInt(DeathListSynchronized, number) != -1)
             {
                 SetDead(number, new Vector3(-1000, 0, -1000), new Vector3(-1000, 0, -1000));
+                return;
             }
             
             // A state list arrived before this spawn, so its position and health are used instead
@@ -482,15 +480,15 @@ namespace ExampleProject.EntityControllers
             {
                 if (enemies[i].number == packet.number)
                 {
-                    // Damage is the difference from the local health, so it is negative if the
-                    // packet reports more health than is held here.
+                    // Damage is the difference from the local health; a packet that reports more
+                    // health than is held here counts as no damage.
                     int damage = enemies[i].EnemyController.HealthPoints - packet.healthPoints;
                     enemies[i].EnemyController.HealthPoints = packet.healthPoints;
                     enemies[i].EnemyController.GetComponent<Animator>().SetTrigger("Hit");
                     var correctPosition = new Vector3(packet.positionX, 0, packet.positionZ);
                     enemies[i].EnemyController.transform.position = correctPosition;
                     
-                    ExampleProject.Data.TriggerEvent.EnemyHitted((uint)damage, enemies[i].EnemyController.EnemyType, correctPosition); 
+                    ExampleProject.Data.TriggerEvent.EnemyHitted((uint)Mathf.Max(damage, 0), enemies[i].EnemyController.EnemyType, correctPosition); 
                 }
             }
         }
@@ -692,7 +690,7 @@ namespace ExampleProject.EntityControllers
                     }
                 }
                 // If the departed owner is still the nearest choice, ownership is cleared instead.
-                if(deadPlayerId != null && lastOwner == deadPlayerId)
+                if(deadPlayerId != null && enemies[i].NetworkOwnerId == deadPlayerId)
                 {
                     enemies[i].NetworkOwnerId = 0;
                 }

@@ -116,9 +116,9 @@ namespace ExampleProject.EntityControllers
                 else GetComponent<Animator>().SetTrigger("Idle");
             }
 
-            // Drains shot packets from the front of the queue while their start time is later than
-            // sessionTime. It stops at the first packet whose time has already come.
-            while (remotePacketsQueueFire.Count > 0 && remotePacketsQueueFire[0].StartFlightTime > sessionTime)
+            // Drains shot packets from the front of the queue while their start time has come. It
+            // stops at the first packet whose time is still ahead.
+            while (remotePacketsQueueFire.Count > 0 && remotePacketsQueueFire[0].StartFlightTime <= sessionTime)
             {
                 // Turns the short launch angle into degrees of yaw.
                 transform.rotation = Quaternion.AngleAxis(remotePacketsQueueFire[0].LaunchAngles[0] * 0.0054933317f, Vector3.up);

@@ -344,9 +344,16 @@ namespace ExampleProject.Misc
                         // it is 1.
                         float multiplier = (data.ExplosionRadius * data.ExplosionRadius) / (hitInfo.point - boomPosition).sqrMagnitude;
 
-                        // Every wave hit goes through the enemy callback, whatever layer was
-                        // struck.
-                        onEnemyHitted(hitInfo, data.MaxRadiusDamage, multiplier);
+                        // A struck player goes through the player callback, his own copy only, as
+                        // a shot does; anything else through the enemy callback.
+                        if (hittableEntities[i].gameObject.layer == (int)LayerNames.Player)
+                        {
+                            var player = hittableEntities[i].transform.root.GetComponent<PlayerController>();
+                            if (player && !player.RemoteMode)
+                                onPlayerHitted(hitInfo, data.MaxRadiusDamage, multiplier);
+                        }
+                        else
+                            onEnemyHitted(hitInfo, data.MaxRadiusDamage, multiplier);
                     }
                 }
             }
@@ -413,6 +420,9 @@ namespace ExampleProject.Misc
                     // plus this frame's travel, so a hit at the very start of the step is not
                     // skipped.
                     var hittedObjects = Physics.RaycastAll(startPoint - normalizedDirection * 1, normalizedDirection, 1 + projectile.ProjectileSpeed * deltaTime, (int)projectile.HitMask);
+                    // RaycastAll gives its hits in no set order; nearest first, a shot stops at
+                    // the first thing it meets.
+                    Array.Sort(hittedObjects, (a, b) => a.distance.CompareTo(b.distance));
                     bool destroyProjectile = false;
                     for (int j = 0; j < hittedObjects.Length; j++)
                     {

@@ -16,7 +16,7 @@ namespace ExampleProject.Misc
 		private DateTime zeroTimeUTC;
 		private int mySynchronizationID;
 		private DateTime syncRequestTime;
-		private DateTime[] zeroTimesFromOthers;
+		private DateTime[] zeroTimesFromOthers = new DateTime[0];
 
 		internal float SessionTime { get; private set; }
 		internal Boolean Synchronized { get; private set; }
