@@ -90,6 +90,29 @@ namespace Tests
         }
 
         [Fact]
+        public void APlayerLoadsUnderSettingsWithoutAPerkAndChangesCharacterOnceTheSettingsBringItBack()
+        {
+            using var game = new Game();
+            Engine.Reset();
+            var fewer = Game.Settings();
+            fewer.Perks = System.Array.FindAll(fewer.Perks, p => p.PerkID != PerkIDs.BombCarusel);
+            var node = NodesController.GetExistingNodeOrCreateNew<PlayerState>();
+            node.onTimeToSavePlayer = () => { };
+            node.ApplySettings(fewer);
+            node.LoadPlayerFromSnapshot(PlayerStateSnapshot.GetDefaultSnapshot(1, "Ann", CharacterTypes.Berserk, fewer));
+            Engine.Frame();
+            PlayerStateSnapshot saved = null;
+            node.PlayerStateNeedToSave(snapshot => saved = snapshot);
+            Assert.DoesNotContain(PerkIDs.BombCarusel, saved.PerksBought.Keys);
+
+            node.ApplySettings(Game.Settings());
+            node.OnChangeCharacter(CharacterTypes.Warrior);
+            node.PlayerStateNeedToSave(snapshot => saved = snapshot);
+            Assert.Equal((CharacterTypes.Warrior, (byte)0), (saved.CurrentCharacter, saved.PerksBought[PerkIDs.BombCarusel]));
+            Assert.Empty(game.Errors);
+        }
+
+        [Fact]
         public void ABombSpawnCrossesRawStreamWithEveryField()
         {
             var sent = new BombSpawn

@@ -90,6 +90,7 @@ namespace UnityEngine
         public float maxDistance { get; set; } = 500f;
         public float dopplerLevel { get; set; } = 1f;
         public AudioRolloffMode rolloffMode { get; set; } = AudioRolloffMode.Logarithmic;
+        public float spatialBlend { get; set; }
 
         public bool isPlaying
         {

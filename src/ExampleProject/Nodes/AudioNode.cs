@@ -539,6 +539,8 @@ namespace ExampleProject.Nodes
 						// _1, and so on. With 3 sources already pooled, the new one is
 						// AudioNonMusic_3.
 						target = CreateSource("AudioNonMusic_" + audioSourcesNonMusic.Count);
+						// Effects are fully 3D, so the rolloff and the position below apply.
+						target.spatialBlend = 1f;
 						audioSourcesNonMusic.Add(target);
 					}
 

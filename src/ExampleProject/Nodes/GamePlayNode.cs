@@ -245,6 +245,8 @@ namespace ExampleProject.Nodes
         if (pkt.PlayerID == NetworkPlayerID)
           playerInputController.SetGhostMode(true);
 
+        // A death that comes after the game ended changes nothing more.
+        if (gameProgressAggregator == null) return;
         // The flag is cleared on the first respawn time that is null, so EndGame runs only when
         // every tracked player has a non-null respawn time; an empty dictionary ends the game as
         // well.
@@ -946,11 +948,11 @@ namespace ExampleProject.Nodes
     }
 
     private void CheckPauseButton() {
-      // Pause works only in single-player; pressing it while not in progress resumes.
+      // Pause works only in single-player; pressing it while paused resumes.
       if (Input.GetKeyDown(KeyCode.Escape) && !MultiplayerGame) {
         if (gameProgressAggregator.CurrentGameState.Value == GameStates.InProgress)
           SwitchPause(true, () => SwitchPause(false, () => { }));
-        else
+        else if (gameProgressAggregator.CurrentGameState.Value == GameStates.Paused)
           SwitchPause(false, () => { });
       }
     }

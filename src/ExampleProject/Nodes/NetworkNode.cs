@@ -275,10 +275,12 @@ namespace ExampleProject.Nodes
 
         public virtual void OnPhotonCreateRoomFailed(object[] codeAndMsg)
         {
+            roomIsJustCreated = null;
         }
 
         public virtual void OnPhotonJoinRoomFailed(object[] codeAndMsg)
         {
+            roomIsJustCreated = null;
         }
 
         public virtual void OnLeftLobby()

@@ -55,16 +55,18 @@ namespace ExampleProject.Nodes
                 {
                     foreach (var item in snapshot.CurrencyOwned)
                     {
-                        // A saved currency no longer listed in the settings has no key here, and
-                        // this indexer throws for it.
-                        currencyOwned[item.Key].Value = item.Value;
+                        // A saved currency no longer listed in the settings has no key here and is
+                        // dropped.
+                        if (currencyOwned.ContainsKey(item.Key))
+                            currencyOwned[item.Key].Value = item.Value;
                     }
                 }
                 if (snapshot.PerksBought != null)
                 {
                     foreach (var item in snapshot.PerksBought)
                     {
-                        perksBought[item.Key].Value = item.Value;
+                        if (perksBought.ContainsKey(item.Key))
+                            perksBought[item.Key].Value = item.Value;
                     }
 
                     // Perks absent from the snapshot are reset to zero so an older save cannot
@@ -72,7 +74,7 @@ namespace ExampleProject.Nodes
                     PerkIDs[] types = (PerkIDs[])Enum.GetValues(typeof(PerkIDs));
                     foreach (var type in types)
                     {
-                        if(!snapshot.PerksBought.ContainsKey(type))
+                        if(!snapshot.PerksBought.ContainsKey(type) && perksBought.ContainsKey(type))
                         {
                             perksBought[type].Value = 0;
                         }
@@ -129,6 +131,7 @@ namespace ExampleProject.Nodes
             {
                 currentCharacter.Value = newCharacterType;
 
+                MakeSureAllDictionariesAreFilled();
                 RecalcCharacterStats();
             }
 

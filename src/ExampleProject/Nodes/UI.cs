@@ -71,8 +71,8 @@ namespace ExampleProject.Nodes
 
         /// <summary>
         /// Requires ApplySettings first. Slot i pairs CharactersSettings[i] with
-        /// UICharacterSpawnPoints[i]; the array is sized by the settings, but the loop count comes
-        /// from the spawn points.
+        /// UICharacterSpawnPoints[i]; the array is sized by the settings, and only the slots that
+        /// have both are filled.
         /// </summary>
         internal void RegisterGeometryMainMenu(Misc.GeometryMainMenu geometryMainMenu)
         {
@@ -82,7 +82,7 @@ namespace ExampleProject.Nodes
             {
                 characteUiInteractive = new GameObject[currentGameSettings.CharactersSettings.Length];
 
-                for (int i = 0; i < geometryMainMenu.UICharacterSpawnPoints.Length; i++)
+                for (int i = 0; i < geometryMainMenu.UICharacterSpawnPoints.Length && i < characteUiInteractive.Length; i++)
                 {
                     characteUiInteractive[i] = UnityEngine.Object.Instantiate(Misc.NetworkPrefabsCache.Get(currentGameSettings.CharactersSettings[i].PrefabForUI)) as GameObject;
                     characteUiInteractive[i].transform.position = geometryMainMenu.UICharacterSpawnPoints[i].position;
