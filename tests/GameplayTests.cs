@@ -53,16 +53,25 @@ namespace Tests
         {
             using var game = new Game();
             game.Start();
-            // A session as the game play node hands it to the UI node, the player armed as it revives
-            // him: a boss killed, then seven others.
-            var progress = new GameProgressAggregator(ExampleProject.EnumsLocalized.CharacterTypes.Warrior, 1, GameModes.Normal);
-            progress.CurrentWeapon.Value = Game.Settings().WeaponEquippedByDefault;
-            NodesController.GetExistingNode<ExampleProject.Nodes.UI>().OnGameSessionStarted(progress);
-            game.Until(() => game.Screen.Contains("VRHUD"));
+            // A boss killed, then seven others.
+            var progress = Hud(game);
             progress.GameKillsBosses.Value = 1;
             progress.GameKillsNormal.Value = 7;
             Assert.Equal("8", game.Shown("KillsText"));
             Assert.Empty(game.Errors);
+        }
+
+        /// <summary>
+        /// A session as the game play node hands it to the UI node, the player armed as it revives
+        /// him; runs until the HUD shows.
+        /// </summary>
+        private static GameProgressAggregator Hud(Game game)
+        {
+            var progress = new GameProgressAggregator(ExampleProject.EnumsLocalized.CharacterTypes.Warrior, 1, GameModes.Normal);
+            progress.CurrentWeapon.Value = Game.Settings().WeaponEquippedByDefault;
+            NodesController.GetExistingNode<ExampleProject.Nodes.UI>().OnGameSessionStarted(progress);
+            game.Until(() => game.Screen.Contains("VRHUD"));
+            return progress;
         }
 
         [Fact]
@@ -73,10 +82,7 @@ namespace Tests
             // Settings with no notice for a new weapon: its type is Nothing.
             var settings = ExampleProject.FlowController.Instance.DefaultGameSettingsKeeper.GameSettings;
             settings.Notifications.Events = settings.Notifications.Events.Where(e => e.Event != TriggerConditionTypes.NewWeaponUsed).ToArray();
-            var progress = new GameProgressAggregator(ExampleProject.EnumsLocalized.CharacterTypes.Warrior, 1, GameModes.Normal);
-            progress.CurrentWeapon.Value = settings.WeaponEquippedByDefault;
-            NodesController.GetExistingNode<ExampleProject.Nodes.UI>().OnGameSessionStarted(progress);
-            game.Until(() => game.Screen.Contains("VRHUD"));
+            Hud(game);
 
             TriggerEvent.NewWave(1);
             TriggerEvent.NewWave(2);
