@@ -228,14 +228,16 @@ namespace Tests
             // Kills until a bonus drops, then walks onto it.
             string bonus = null;
             game.Fight(() => (bonus = game.World().Keys.FirstOrDefault(k => !k.StartsWith("Enemy") && k != "you" && k != "camera")) != null, 60f);
+            // Another bonus of the same kind may drop meanwhile and take over the handle, so the spot is what is checked.
+            var spot = game.World()[bonus];
             game.Session.Look(bonus);
             game.Session.Execute("axis Vertical 1");
             // A bonus picked up sounds, coins as coins.
             System.Func<bool> picked = () => game.Messages.Any(m => m.StartsWith("[audio] BonusPickedUp") || m.StartsWith("[audio] CoinCollected"));
-            game.Until(picked);
+            game.Until(() => picked() && !game.World().Values.Contains(spot));
             game.Session.Execute("axis Vertical 0");
             Assert.True(picked());
-            Assert.DoesNotContain(bonus, game.World().Keys);
+            Assert.DoesNotContain(spot, game.World().Values);
 
             // Waves go on beyond the levels' three (each sounds as it starts), until the player dies.
             game.Fight(() => game.Messages.Count(m => m == "[audio] NewWave") >= 4 || game.Screen.Contains("InGame"), 60f);
