@@ -79,13 +79,13 @@ namespace EasyStartPack.UniversalInputController
             HashSet<byte> pressedActionKeys = new HashSet<byte>(handlingActions);
             // Keeps only actions whose mapped key is down. Actions mapped to None never match.
             pressedActionKeys.RemoveWhere(x => !pressedKeys.Contains(definedActionKeys[x]));
-            foreach(byte pressedKey in pressedActionKeys)
+            foreach(byte pressedAction in pressedActionKeys)
             {
-                List<KeyboardHit> currentHits = currentKeyboardHits.FindAll(x => x.ActionCode == pressedKey);
+                List<KeyboardHit> currentHits = currentKeyboardHits.FindAll(x => x.ActionCode == pressedAction);
                 if(currentHits.Count == 0)
                 {
                     // A new hit stays in Begin for its first frame.
-                    currentKeyboardHits.Add(new KeyboardHit(null, pressedKey));
+                    currentKeyboardHits.Add(new KeyboardHit(null, pressedAction));
                 }
                 else
                 {
@@ -161,16 +161,16 @@ namespace EasyStartPack.UniversalInputController
             string outputString = "UniversalInputController current state: ";
             foreach(Subscriber subscriber in subscribers)
             {
-                foreach(byte keyCode in subscriber.HandlingActions)
+                foreach(byte actionCode in subscriber.HandlingActions)
                 {
-                    handlingActions.Add(keyCode);
+                    handlingActions.Add(actionCode);
                     // An action left without a key stays in handlingActions but can never fire.
-                    if(DefinedActionKeys[keyCode] != default(KeyCode))
+                    if(DefinedActionKeys[actionCode] != default(KeyCode))
                     {
-                        handlingKeyCodes.Add(DefinedActionKeys[keyCode]);
+                        handlingKeyCodes.Add(DefinedActionKeys[actionCode]);
                     } else
                     {
-                        Debug.LogError(string.Format("action code {0} is not registered in defined actions", keyCode));
+                        Debug.LogError(string.Format("action code {0} is not registered in defined actions", actionCode));
                     }
                 }
                 outputString += string.Format("{0} (ord:{1}) => ", subscriber.SubscriberInstance.GetType(), subscriber.SubscriberPriority);

@@ -11,11 +11,11 @@ namespace EasyStartPack.UniversalInputController
         internal iUserInputReceiver SubscriberInstance { get; private set; }
         internal byte SubscriberPriority { get { return SubscriberInstance.UniversalInputSubscriberPriority; } }
         internal List<byte> HandlingActions { get; private set; }
-        internal Subscriber(iUserInputReceiver SubscriberInstance, byte[] HandlingKeys)
+        internal Subscriber(iUserInputReceiver SubscriberInstance, byte[] HandlingActions)
         {
             this.SubscriberInstance = SubscriberInstance;
             // A null list becomes empty, so that receiver gets no keyboard hits.
-            HandlingActions = HandlingKeys == null ? new List<byte>() : new List<byte>(HandlingKeys);
+            this.HandlingActions = HandlingActions == null ? new List<byte>() : new List<byte>(HandlingActions);
         }
         /// <summary>
         /// A null other, or one with a null receiver, sorts after this one. A null own receiver
