@@ -29,15 +29,15 @@ namespace ExampleProject.DTO
         /// </summary>
         public float GetWaveComplexity(Dictionary<EnemyTypes, float> complexities)
         {
-            var top = 0f;
+            var total = 0f;
             
             
             for (int i = 0; i < Areas.Length; i++)
             {
-                top+=Areas[i].GetAreaComplexity(complexities);
+                total+=Areas[i].GetAreaComplexity(complexities);
             }
 
-            return top;
+            return total;
         }
     }
 }

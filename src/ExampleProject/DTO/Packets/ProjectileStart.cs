@@ -52,9 +52,8 @@ namespace ExampleProject.DTO.Packets
             BallisticTrajectory = stream.ReadBoolean();
             DamageProfile = stream.ReadDamageProfile();
             Source = (ProjectilesController.ProjectileSource)stream.ReadByte();
-            // Source byte 0 is treated as the player source, and the reader and writer must keep
-            // the same check.
-            if ((Byte)Source == 0)
+            // The reader and writer must keep the same check.
+            if (Source == ProjectilesController.ProjectileSource.Player)
             {
                 SourcePlayerID = stream.ReadInt32();
                 SourceWeaponID = (WeaponIDs)stream.ReadByte();
@@ -91,7 +90,7 @@ namespace ExampleProject.DTO.Packets
             stream.WriteBoolean(BallisticTrajectory);
             stream.WriteDamageProfile(DamageProfile);
             stream.WriteByte((Byte)this.Source);
-            if ((Byte)Source == 0)
+            if (Source == ProjectilesController.ProjectileSource.Player)
             {
                 stream.WriteInt32(SourcePlayerID);
                 stream.WriteByte((Byte)SourceWeaponID);
