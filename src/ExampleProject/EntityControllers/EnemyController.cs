@@ -101,7 +101,7 @@ namespace ExampleProject.EntityControllers
             {
                 // The start point is moved onto the navigation mesh first, since a start point off
                 // the mesh cannot be used for a path.
-                if (!NavMesh.CalculatePath(NavMeshHelpers.GetClosestNavMeshPoint(position), goal, -1, pathCache))
+                if (!NavMesh.CalculatePath(NavMeshHelpers.GetClosestNavMeshPoint(position), goal, NavMesh.AllAreas, pathCache))
                 {
                     Debug.LogError(string.Format("Path calculation for object {0} from {1} to {2} not finished, please check that unit and target positions are correct", this.name, position, goal));
                 }

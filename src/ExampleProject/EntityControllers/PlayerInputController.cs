@@ -124,8 +124,7 @@ namespace ExampleProject.EntityControllers
             {
                 // Progress is the fraction of the reload that has passed, clamped to the 0 to 1
                 // range.
-                float tempProgress = Mathf.Clamp01(1 - (nextFireReadyTime - sessionTime) / (currentWeaponStats.ReloadTime * Multiplier_ReloadTime));
-                OnReloadingProgressChanged(tempProgress);
+                OnReloadingProgressChanged(Mathf.Clamp01(1 - (nextFireReadyTime - sessionTime) / (currentWeaponStats.ReloadTime * Multiplier_ReloadTime)));
             }
 
             //aim

@@ -329,7 +329,7 @@ namespace ExampleProject.Misc
                 vfx.MaxRadius = data.ExplosionRadius;
 
                 // Only colliders within the radius on the layers this source may hit are affected.
-                var hittableEntities = Physics.OverlapSphere(boomPosition, (float)data.ExplosionRadius, Defaults.GetHitMask(bombSpawnData.Source));
+                var hittableEntities = Physics.OverlapSphere(boomPosition, data.ExplosionRadius, Defaults.GetHitMask(bombSpawnData.Source));
                 for (int i = 0; i < hittableEntities.Length; i++)
                 {
                     RaycastHit hitInfo;
@@ -402,7 +402,7 @@ namespace ExampleProject.Misc
                 {
                     // Position is computed from start point, speed and elapsed time rather than
                     // accumulated per frame, so late or uneven frames do not drift.
-                    var direction = projectile.StartPosition + projectile.FlightDirection * projectile.ProjectileSpeed * currentFlyTime;
+                    var newPosition = projectile.StartPosition + projectile.FlightDirection * projectile.ProjectileSpeed * currentFlyTime;
                     if (projectile.BallisticTrajectory)
                     {
                         // flyStage runs from 0 at launch to 1 at full distance; the arc height is
@@ -410,11 +410,11 @@ namespace ExampleProject.Misc
                         // Example: distance 10, stage 0.5 gives 0.25*10*2 = 5 units up.
                         float flyStage = projectile.ProjectileSpeed * currentFlyTime / projectile.ProjectileFlyDistance;
                         float fHeight = flyStage * (1 - flyStage) * projectile.ProjectileFlyDistance * 2;
-                        direction.y += fHeight;
+                        newPosition.y += fHeight;
                     }
 
                     var startPoint = projectile.CurrentPosition;
-                    var normalizedDirection = (direction - startPoint).normalized;
+                    var normalizedDirection = (newPosition - startPoint).normalized;
 
                     // The ray starts one unit behind the last drawn position and reaches one unit
                     // plus this frame's travel, so a hit at the very start of the step is not
@@ -426,8 +426,8 @@ namespace ExampleProject.Misc
                     bool destroyProjectile = false;
                     for (int j = 0; j < hittedObjects.Length; j++)
                     {
-                        var colliedObje = hittedObjects[j];
-                        var gameObj = colliedObje.collider.gameObject;
+                        var hit = hittedObjects[j];
+                        var gameObj = hit.collider.gameObject;
 
                         // A piercing shot hits each collider at most once over its whole flight,
                         // tracked in HittedGameObjects; any other shot stops at its first hit.
@@ -442,17 +442,17 @@ namespace ExampleProject.Misc
                             destroyProjectile = true;
                         }
 
-                        var hitLayerMask = gameObj.layer;
+                        var hitLayer = gameObj.layer;
 
                         HitParticleTypes? hitParticleType = null;
 
-                        if (hitLayerMask == (int)LayerNames.Enemy)
+                        if (hitLayer == (int)LayerNames.Enemy)
                         {
-                            onEnemyHitted(colliedObje, projectile.Damage, 1.0f);
+                            onEnemyHitted(hit, projectile.Damage, 1.0f);
 
                             if (!hitParticleType.HasValue)
                             {
-                                var enemyController = colliedObje.transform.root.GetComponent<EnemyController>();
+                                var enemyController = hit.transform.root.GetComponent<EnemyController>();
                                 if (enemyController)
                                 {
                                     hitParticleType = enemyController.EnemyHitType;
@@ -461,16 +461,16 @@ namespace ExampleProject.Misc
 
                         }
 
-                        if (hitLayerMask == (int)LayerNames.Player)
+                        if (hitLayer == (int)LayerNames.Player)
                         {
-                            var player = colliedObje.transform.root.GetComponent<PlayerController>();
+                            var player = hit.transform.root.GetComponent<PlayerController>();
                             if (player)
                             {
                                 // Damage to a remote player's copy is not applied here; only the
                                 // local player reports its own hits.
                                 if (!player.RemoteMode)
                                 {
-                                    onPlayerHitted(colliedObje, projectile.Damage, 1.0f);
+                                    onPlayerHitted(hit, projectile.Damage, 1.0f);
                                 }
 
                                 if (!hitParticleType.HasValue)
@@ -483,7 +483,7 @@ namespace ExampleProject.Misc
 
                         // Obstacles end even piercing shots, but only when no enemy or player
                         // effect was chosen earlier for this same hit.
-                        if (hitLayerMask == (int)LayerNames.Obstacle)
+                        if (hitLayer == (int)LayerNames.Obstacle)
                         {
                             if (!hitParticleType.HasValue)
                             {
@@ -497,9 +497,9 @@ namespace ExampleProject.Misc
                             hitParticleType = gameSettings.FallbackHitType;
                         }
 
-                        MakeProjectileHitEffect(colliedObje.point, colliedObje.normal, hitParticleType.Value);
-                        MakeProjectileHitEffectPoison(colliedObje.point, colliedObje.normal, projectile.Damage.PoisonAttack > 0);
-                        MakeProjectileHitEffectFire(colliedObje.point, colliedObje.normal, projectile.Damage.FireAttack > 0);
+                        MakeProjectileHitEffect(hit.point, hit.normal, hitParticleType.Value);
+                        MakeProjectileHitEffectPoison(hit.point, hit.normal, projectile.Damage.PoisonAttack > 0);
+                        MakeProjectileHitEffectFire(hit.point, hit.normal, projectile.Damage.FireAttack > 0);
 
                         if (destroyProjectile)
                             break;
@@ -513,9 +513,7 @@ namespace ExampleProject.Misc
                         {
                             Data.TriggerEvent.EnemyFired(projectile.SourceEnemyType.Value, projectile.StartPosition);
                         }
-                        // Both sides are cast to byte, which compares the same enum values as a
-                        // direct check.
-                        if ((byte)projectile.Source == (byte)ProjectileSource.Player && projectile.SourceWeaponID.HasValue)
+                        if (projectile.Source == ProjectileSource.Player && projectile.SourceWeaponID.HasValue)
                         {
                             var damage = projectile.Damage.BasicAttack + projectile.Damage.ColdAttack + projectile.Damage.FireAttack
                                 + projectile.Damage.LightningAttack + projectile.Damage.PhysicsAttack + projectile.Damage.PoisonAttack;
@@ -546,8 +544,8 @@ namespace ExampleProject.Misc
                                 Seed = (byte)(projectile.ProjectileID & 0xFF),
                                 Source = projectile.Source,
                                 BombSettings = projectile.ProjectileExplosion,
-                                SpawnPointX = direction.x,
-                                SpawnPointZ = direction.z,
+                                SpawnPointX = newPosition.x,
+                                SpawnPointZ = newPosition.z,
                             });
                         }
                         // Removing the current entry shifts the next one into index i; stepping i
@@ -557,7 +555,7 @@ namespace ExampleProject.Misc
 
                         if (projectile.SourceWeaponID.HasValue)
                         {
-                            Data.TriggerEvent.ProjectileDead(projectile.SourceWeaponID.Value, direction);
+                            Data.TriggerEvent.ProjectileDead(projectile.SourceWeaponID.Value, newPosition);
                         }
                     }
                     else
@@ -571,8 +569,8 @@ namespace ExampleProject.Misc
                         }
                         else
                         {
-                            projectile.CurrentPosition = direction;
-                            projectile.ProjectileTransform.position = direction;
+                            projectile.CurrentPosition = newPosition;
+                            projectile.ProjectileTransform.position = newPosition;
                         }
                     }
                 }

@@ -19,7 +19,7 @@ namespace ExampleProject.Misc
 		private readonly System.Random rnd;
 		private readonly int? wavesLimit;
 		private readonly float startComplexity;
-		private readonly float complexityIncrement;
+		private readonly float complexityMultiplier;
 		private readonly AvailableEnemySettings[] availableEnemies;
 		private readonly ForcedEnemySettings[] forcedEnemies;
 		private readonly Dictionary<EnemyTypes, float> complexities;
@@ -33,7 +33,7 @@ namespace ExampleProject.Misc
 			this.rnd = new System.Random(randomSeed);
 			this.wavesLimit = wavesLimit;
 			startComplexity = waveGeneratorSettings.FirstWaveComplexity;
-			complexityIncrement = waveGeneratorSettings.EveryNextWaveComplexityMultiplier;
+			complexityMultiplier = waveGeneratorSettings.EveryNextWaveComplexityMultiplier;
 			this.availableEnemies = waveGeneratorSettings.AvailableEnemies;
 			this.forcedEnemies = waveGeneratorSettings.ForcedEnemies;
 			this.complexities = new Dictionary<EnemyTypes, float>();
@@ -76,7 +76,7 @@ namespace ExampleProject.Misc
 			{
 				// Wave complexity = start times multiplier to the wave index, e.g. 10 and 1.5 give
 				// 10, 15, 22.
-				int waveComplexity = (int)(startComplexity * Mathf.Pow(complexityIncrement, currentWaveIndex));
+				int waveComplexity = (int)(startComplexity * Mathf.Pow(complexityMultiplier, currentWaveIndex));
 				// FirstWaveAvailableForSpawn and WaveToSpawnIn are 1-based while currentWaveIndex
 				// is 0-based.
 				var enemyTypes = new List<AvailableEnemySettings>(availableEnemies).FindAll(x => x.FirstWaveAvailableForSpawn-1 <= currentWaveIndex).ConvertAll(x => x.EnemyType).ToArray();
