@@ -75,11 +75,10 @@ namespace ExampleProject.Nodes
 		/// </summary>
 		protected override bool[] EverythingIsReadyForInit()
 		{
-			bool[] result = {
+			return new bool[] {
 				UICamera != null,
 				AudioBank != null
 			};
-			return result;
 		}
 
 		protected override void OnDestroy()
@@ -472,8 +471,7 @@ namespace ExampleProject.Nodes
 			{
 				// Random.Range with int arguments excludes the upper bound. With 3 variants the
 				// index is 0, 1 or 2, each equally likely.
-				AudioItem item = audios[UnityEngine.Random.Range(0, audios.Count)];
-				return item;
+				return audios[UnityEngine.Random.Range(0, audios.Count)];
 			}
 
 			return null;

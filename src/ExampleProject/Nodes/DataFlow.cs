@@ -228,10 +228,10 @@ namespace ExampleProject.Nodes
             {
                 // this file exists so load it and return its content
 
-                string returna = File.ReadAllText(fileName);
+                string content = File.ReadAllText(fileName);
                 // ReadAllText and WriteAllText exceptions are not caught here, so I/O errors reach
                 // the caller instead of becoming a result code.
-                onDone(LoadFileResults.OK, returna);
+                onDone(LoadFileResults.OK, content);
                 return;
             }
             else

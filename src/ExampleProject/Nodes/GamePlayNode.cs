@@ -247,17 +247,17 @@ namespace ExampleProject.Nodes
 
         // A death that comes after the game ended changes nothing more.
         if (gameProgressAggregator == null) return;
-        // The flag is cleared on the first respawn time that is null, so EndGame runs only when
+        // The flag is set on the first respawn time that is null, so EndGame runs only when
         // every tracked player has a non-null respawn time; an empty dictionary ends the game as
         // well.
-        var allPlayersAreDead = false;
+        var anyPlayerAlive = false;
         foreach (var respTime in gameProgressAggregator.PlayersRespawnTimes.Values)
           if (respTime == null) {
-            allPlayersAreDead = true;
+            anyPlayerAlive = true;
             break;
           }
 
-        if (!allPlayersAreDead)
+        if (!anyPlayerAlive)
           EndGame(GameResults.GameOver);
       });
 

@@ -355,7 +355,7 @@ namespace ExampleProject.Nodes
                 {
                     if (currentCharacterStats.ContainsKey(allStats[i]) == false)
                     {
-                        currentCharacterStats.Add(allStats[i], new EasyStartPack.HelperClasses.FreshKeeper<float>( (allStats[i] & CharacterStatTypes.Flag_IsMultiplier) != 0 ? 1f : (float)0 ));
+                        currentCharacterStats.Add(allStats[i], new EasyStartPack.HelperClasses.FreshKeeper<float>( (allStats[i] & CharacterStatTypes.Flag_IsMultiplier) != 0 ? 1f : 0f ));
                     }
                     currentCharacterToRemove.Remove(allStats[i]);
                 }

@@ -166,11 +166,11 @@ namespace ExampleProject.UIForms
                         this.WeaponLevel.text = level.ToString();
                     });
                 // Array.Find returns the default WeaponInfo when no entry matches this weapon id.
-                DTO.WeaponInfo pair = Array.Find(currentGameSettings.Weapons, x => x.WeaponID == currentWeaponID);
-                this.WeaponPicture.sprite = imageBank[pair.WeaponImage];
+                DTO.WeaponInfo weaponInfo = Array.Find(currentGameSettings.Weapons, x => x.WeaponID == currentWeaponID);
+                this.WeaponPicture.sprite = imageBank[weaponInfo.WeaponImage];
                 this.WeaponPicture.SetNativeSize();
                 this.WeaponPicture.transform.localScale = new Vector3(nativeSizeMultiplier, nativeSizeMultiplier, nativeSizeMultiplier);
-                this.BulletPicture.sprite = imageBank[pair.BulletImage];
+                this.BulletPicture.sprite = imageBank[weaponInfo.BulletImage];
             }); 
 
             NotificationPanelActive(false);
@@ -208,7 +208,7 @@ namespace ExampleProject.UIForms
             {
                 // Slot order follows the enumeration order of the respawn-times values; a non-null
                 // time marks that player dead.
-                var playerTimeInfo = new List<float?>((IEnumerable<float?>)gameProgressAggregator.GetPlayersRespawnTimes().Values);
+                var playerTimeInfo = new List<float?>(gameProgressAggregator.GetPlayersRespawnTimes().Values);
                 for (int c = 0; c < PlayerIndicators.Length; c++)
                 {
                     if (playerTimeInfo.Count > c && playerTimeInfo[c] != null)

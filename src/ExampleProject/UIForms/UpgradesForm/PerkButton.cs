@@ -66,7 +66,7 @@ namespace ExampleProject.UIForms.UpgradesForm
                             Button.onClick.AddListener(
                                 delegate()
                                 {
-                                    callBack((int)perkLevelsBought, perkInfo);
+                                    callBack(perkLevelsBought, perkInfo);
                                 }
                             );
                         }

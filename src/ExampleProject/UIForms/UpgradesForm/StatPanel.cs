@@ -32,12 +32,12 @@ namespace ExampleProject.UIForms.UpgradesForm
 
             // Read once here, so the bar uses the maximum in place when this row is built.
             int max = statInfo.MaxValue;
-            freshStatValue.Get(this, delegate(float _money)
+            freshStatValue.Get(this, delegate(float statValue)
                 {
-                    Count.text = _money.ToString();
+                    Count.text = statValue.ToString();
                     // For a value of 30 with max 100 the fill is 0.3. Image.fillAmount is clamped
                     // to 0..1.
-                    SlideBack.fillAmount = _money / max;
+                    SlideBack.fillAmount = statValue / max;
                 });
         }
     }
